@@ -31,6 +31,9 @@ namespace JalveNix
             Celsius = 5,
             Fahrenheit = 6,
             Value = 7,
+            // The last temperature unit: FormSettings lists the temperature units from Celsius to
+            // Kelvin, and the conversions know Celsius and Fahrenheit.
+            Kelvin = Fahrenheit,
         }
 
         public enum CalibrationMethods
@@ -498,7 +501,7 @@ namespace JalveNix
         {
             get
             {
-                readingColumn[0].CalculateStats(this, GetColumnReadingResolution(0), 0);
+                readingColumn[0].CalculateStats(this, ConvertToNoOffset(GetColumnUnits(0), GetColumnStoreUnits(0), GetColumnReadingResolution(0)), 0);
                 return readingColumn[0].ValidReadingCount;
             }
         }
@@ -1009,10 +1012,10 @@ namespace JalveNix
                 foreach (ClassReading aReading in aList)
                 {
                     // Written as a uint and read back as an Int32; both are 4 bytes. A value of 0
-                    // must mean Reading, because LoadFromFile treats 0 as a reading record and
+                    // must mean Value, because LoadFromFile treats 0 as a reading record and
                     // anything else as a timestamp record.
                     bw.Write((uint)aReading.ReadingType);
-                    if (aReading.ReadingType == ClassReading.ReadingTypes.Reading)
+                    if (aReading.ReadingType == ClassReading.ReadingTypes.Value)
                     {
                         bw.Write(aReading.Timestamp.Ticks);
                         for (int i = 0; i < 7; i++)
@@ -1057,9 +1060,8 @@ namespace JalveNix
                     ClassReadingColumn aReadingColumn = GetReadingColumn(i);
                     sw.WriteLine("Column Name: " + GetColumnName(i));
                     sw.WriteLine("Readings #: " + ValidReadingCount.ToString());
-                    // Uses the climate column mapping even for thickness and profile batches, and
-                    // writes the enum name rather than the unit label from GetBatchUnitsName.
-                    sw.WriteLine("Units: " + GetClimateColumnUnits(i));
+                    // Writes the enum name rather than the unit label from GetBatchUnitsName.
+                    sw.WriteLine("Units: " + GetColumnUnits(i));
                     sw.WriteLine("High Limit: " + FromBatchStr(i, aReadingColumn.HighLimit));
                     sw.WriteLine("High Limit Applied: " + ToYesNo(aReadingColumn.HighLimitApplied));
                     sw.WriteLine("Low Limit: " + FromBatchStr(i, aReadingColumn.LowLimit));
@@ -1077,10 +1079,7 @@ namespace JalveNix
                     sw.WriteLine("Counted Average Count: " + countedAverageCount.ToString());
                     sw.WriteLine("Calibration Method: " + GetCalibrationMethods(calibrationMethod));
                     sw.WriteLine("Offset: " + FromBatchStr(i, aReadingColumn.Offset));
-                    // Tests the static ActiveBatch rather than this instance, so when exporting a
-                    // batch that is not the active one, the choice depends on the other batch's
-                    // count.
-                    if (ClassBatch.ActiveBatch.ValidReadingCount > 0)
+                    if (ValidReadingCount > 0)
                     {
                         sw.WriteLine("Mean: " + FromBatchStr(i, aReadingColumn.StatMean));
                         // The standard deviation is a spread, so it is converted without the
@@ -1117,7 +1116,7 @@ namespace JalveNix
                     string valString;
                     foreach (ClassReading aReading in aList)
                     {
-                        if (aReading.ReadingType == ClassReading.ReadingTypes.Reading)
+                        if (aReading.ReadingType == ClassReading.ReadingTypes.Value)
                         {
                             valString = FromBatchStr(i, aReading.Value[i]);
                             if (batchType == BatchTypes.Thickness || batchType == BatchTypes.Profile)
@@ -1241,8 +1240,8 @@ namespace JalveNix
         }
         /// <summary>
         /// Warnings are only ever set here, never cleared; use ClearWarnings to reset them. The
-        /// reading and the limits must both be in the same units for the comparison to mean
-        /// anything.
+        /// stored reading and limits are compared in display units, as CompareBatchReadings
+        /// expects.
         /// </summary>
         public void UpdateWarnings(ClassReading r)
         {
@@ -1250,11 +1249,11 @@ namespace JalveNix
             {
                 ClassReadingColumn rc = GetReadingColumn(i);
                 if (rc.HighLimitApplied)
-                    if (CompareBatchReadings(i, r.Value[i], rc.HighLimit) > 0)
+                    if (CompareBatchReadings(i, FromBatchVal(i, r.Value[i]), FromBatchVal(i, rc.HighLimit)) > 0)
                         warnings[i] = true;
 
                 if (rc.LowLimitApplied)
-                    if (CompareBatchReadings(i, r.Value[i], rc.LowLimit) < 0)
+                    if (CompareBatchReadings(i, FromBatchVal(i, r.Value[i]), FromBatchVal(i, rc.LowLimit)) < 0)
                         warnings[i] = true;
             }
 
@@ -1308,7 +1307,7 @@ namespace JalveNix
         /// </summary>
         public ClassReadingColumn GetReadingColumn(int i)
         {
-            readingColumn[i].CalculateStats(this, GetColumnReadingResolution(i), i);
+            readingColumn[i].CalculateStats(this, ConvertToNoOffset(GetColumnUnits(i), GetColumnStoreUnits(i), GetColumnReadingResolution(i)), i);
             return readingColumn[i];
         } 
 

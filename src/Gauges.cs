@@ -53,7 +53,7 @@ namespace JalveNix
         #region Public Methods
         public void LoadGauges()
         {
-            string filePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string filePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             filePath += @"\Gauges.xml";
 
             if (File.Exists(filePath))
@@ -95,7 +95,7 @@ namespace JalveNix
         /// </summary>
         public void SaveGauges()
         {
-            string filePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string filePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             filePath += @"\Gauges.xml";
 
             XmlTextWriter tw = new XmlTextWriter(filePath, System.Text.Encoding.UTF8);

@@ -28,7 +28,7 @@ namespace JalveNix
 			//* *  Settings* *
 			//* * Settings* *
 			//* * open the file that contains the key-value pairs
-			m_settingsPath=System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			m_settingsPath=System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			// The settings file always sits in the program directory, so the working directory has
 			// no effect on which file is used.
 			m_settingsPath+="\\Settings.xml";
@@ -361,7 +361,7 @@ namespace JalveNix
 			get
 			{
 				// * * use the exe path just in case the working directory is different* *
-				return System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+				return System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			}
 		}
 
