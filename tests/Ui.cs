@@ -29,6 +29,20 @@ namespace JalveNix.Tests
             throw new MissingMemberException(name);
         }
 
+        public static void Set(object o, string name, object value)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Any);
+                if (f != null)
+                {
+                    f.SetValue(o, value);
+                    return;
+                }
+            }
+            throw new MissingMemberException(name);
+        }
+
         public static object Call(object o, string name, params object[] args)
         {
             Type t = o as Type ?? o.GetType();
