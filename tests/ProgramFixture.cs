@@ -20,6 +20,7 @@ namespace JalveNix.Tests
 
         protected ProgramTest()
         {
+            GaugeStandIns.Touch();
             Storage = Path.Combine(Ui.NewFolder(), "My Coatings");
             Settings.StoragePath = Storage;
             Settings.ConnectOnStartup = false;
@@ -47,7 +48,15 @@ namespace JalveNix.Tests
                 if (f != Main)
                     f.Hide();
             if (Main != null && !Main.IsDisposed)
+            {
+                // The program ends with its main window; here the next test goes on.
+                Ui.Get<Timer>(Main, "timerUpdateConnection").Enabled = false;
                 Main.Close();
+            }
+            // One main window a program: this one stops hearing the connection's status.
+            if (Main != null)
+                ClassConnection.Instance.ConnectionStatus -= (ClassConnection.ConnectionStatusEventHandler)Delegate.CreateDelegate(
+                    typeof(ClassConnection.ConnectionStatusEventHandler), Main, "OnConnectionStatus");
             Ui.Pump(100);
         }
 

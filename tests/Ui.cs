@@ -86,13 +86,19 @@ namespace JalveNix.Tests
         /// </summary>
         public static void OnNextDialog(string typeName, Action<Form> answer)
         {
+            OnNextDialog(typeName, delegate(Form f) { return true; }, answer);
+        }
+
+        /// <summary>The same, once ready holds for that window.</summary>
+        public static void OnNextDialog(string typeName, Func<Form, bool> ready, Action<Form> answer)
+        {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
             timer.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms)
                 {
-                    if (f.GetType().Name == typeName && f.Visible)
+                    if (f.GetType().Name == typeName && f.Visible && ready(f))
                     {
                         timer.Dispose();
                         answer(f);
