@@ -73,12 +73,37 @@ namespace JalveNix.Tests
             info.RedirectStandardError = true;
             Process p = Process.Start(info);
             p.StandardOutput.ReadLine();
+            System.Threading.Thread reader = new System.Threading.Thread(delegate()
+            {
+                string line;
+                while ((line = p.StandardOutput.ReadLine()) != null)
+                    if (line == "Connected." || line == "Disconnected.")
+                        lock (connected)
+                            connected[p] = line == "Connected.";
+            });
+            reader.IsBackground = true;
+            reader.Start();
             return p;
         }
 
-        /// <summary>A reading taken on the thickness gauge, as typed to the stand-in.</summary>
+        static readonly System.Collections.Generic.Dictionary<Process, bool> connected = new System.Collections.Generic.Dictionary<Process, bool>();
+
+        /// <summary>
+        /// A reading taken on the thickness gauge, as typed to the stand-in once it has taken the
+        /// program's link (a person types after seeing the gauge connected).
+        /// </summary>
         public static void TakeReading(string line)
         {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (true)
+            {
+                lock (connected)
+                    if (connected.ContainsKey(Gauge456) && connected[Gauge456])
+                        break;
+                if (DateTime.Now > end)
+                    throw new TimeoutException("the gauge stand-in has no link");
+                System.Threading.Thread.Sleep(20);
+            }
             Gauge456.StandardInput.WriteLine(line);
             Gauge456.StandardInput.Flush();
         }

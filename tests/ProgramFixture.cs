@@ -43,7 +43,12 @@ namespace JalveNix.Tests
 
         public virtual void Dispose()
         {
+            // The gauge thread may finish its last gauge command after the five seconds Stop
+            // waits; the next test's link waits for it.
+            ClassGaugeThread thread = ClassConnection.Instance.GaugeThread;
             ClassConnection.Instance.CloseConnection();
+            if (thread != null)
+                Ui.WaitFor(delegate { return !thread.Running; }, 60000);
             foreach (Form f in new List<Form>(OpenForms()))
                 if (f != Main)
                     f.Hide();
