@@ -86,9 +86,9 @@ namespace JalveNix
                     // The batch type is used directly as an image index, so the image list needs
                     // one image per type; three are loaded.
                     item.ImageIndex = (int)batchHeader.BatchType;
-                    // Checked only on an exact string match with a preselected name, including
-                    // path and case.
-                    item.Checked = this.fileNames.IndexOf(fileName) != -1;
+                    // Checked only on an exact string match with a preselected name, built as
+                    // Done builds it, so the folder's own path separator does not matter.
+                    item.Checked = this.fileNames.IndexOf(Settings.BatchToFileName(item.Text)) != -1;
                     this.listViewBatches.Items.Add(item);
                 }
             }
