@@ -1,0 +1,95 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace JalveNix.Tests
+{
+    public class PictureTests : ProgramTest
+    {
+        readonly string photos = Ui.NewFolder();
+
+        /// <summary>A 640 x 480 picture: red on the left half, blue on the right.</summary>
+        string Photo(string name, ImageFormat format)
+        {
+            string file = Path.Combine(photos, name);
+            using (Bitmap b = new Bitmap(640, 480))
+            {
+                using (Graphics g = Graphics.FromImage(b))
+                {
+                    g.FillRectangle(Brushes.Red, 0, 0, 320, 480);
+                    g.FillRectangle(Brushes.Blue, 320, 0, 320, 480);
+                }
+                b.Save(file, format);
+            }
+            return file;
+        }
+
+        /// <summary>Picks the file in the next file dialog: its name typed, then Open.</summary>
+        static void PickFile(string file)
+        {
+            Ui.OnNextDialog("DialogForm", delegate(Form dialog)
+            {
+                object fileDialog = Ui.Get<object>(dialog, "owner");
+                Ui.Get<ComboBox>(fileDialog, "fileNameComboBox").Text = file;
+                Ui.Get<Button>(fileDialog, "openSaveButton").PerformClick();
+            });
+        }
+
+        FormPicture OpenPictureView(string batch)
+        {
+            Open(batch);
+            ClassAnalysis.Instance.OpenAnalysis(ClassAnalysis.AnalysisType.Picture);
+            return (FormPicture)Activated();
+        }
+
+        static Bitmap Shown(FormPicture view)
+        {
+            object imaging = Ui.Get<object>(view, "viewingImage");
+            return imaging == null ? null : ((ClassImaging)imaging).Image;
+        }
+
+        [Fact]
+        public void SelectedJpgIsCopiedBesideTheBatchAndShownScaledIntoTheFrame()
+        {
+            WriteBatch("Batch 1", ClassBatch.BatchTypes.Thickness, 0.05);
+            StartProgram();
+            FormPicture view = OpenPictureView("Batch 1");
+            Ui.Call(view, "menuItemMenu_Popup", null, EventArgs.Empty);
+            Assert.False(Ui.Get<MenuItem>(view, "menuItemTakePhoto").Enabled);
+            Assert.False(Ui.Get<MenuItem>(view, "menuItemRemove").Enabled);
+
+            PickFile(Photo("bridge.png", ImageFormat.Png));
+            Ui.Call(view, "menuItemSelectPicture_Click");
+            Assert.False(File.Exists(Settings.BatchToImageFileName("Batch 1")));
+            Assert.Null(Shown(view));
+
+            string jpg = Photo("bridge.jpg", ImageFormat.Jpeg);
+            PickFile(jpg);
+            Ui.Call(view, "menuItemSelectPicture_Click");
+            Assert.Equal(File.ReadAllBytes(jpg), File.ReadAllBytes(Settings.BatchToImageFileName("Batch 1")));
+            Control frame = Ui.Get<Control>(view, "userControlI8FramePicture");
+            Bitmap shown = Shown(view);
+            Assert.NotNull(shown);
+            Assert.True(shown.Width <= frame.Width + 8 && shown.Height <= frame.Height + 8);
+            Assert.Equal(640.0 / 480, (double)shown.Width / shown.Height, 1);
+            Color left = shown.GetPixel(shown.Width / 4, shown.Height / 2);
+            Color right = shown.GetPixel(shown.Width * 3 / 4, shown.Height / 2);
+            Assert.True(left.R > 200 && left.B < 60, left.ToString());
+            Assert.True(right.B > 200 && right.R < 60, right.ToString());
+
+            // Shown again after the batch is reopened; Remove Picture deletes it.
+            Ui.Call(view, "menuItemDone_Click");
+            view = OpenPictureView("Batch 1");
+            Ui.Pump(300);
+            Assert.NotNull(Shown(view));
+            Ui.Call(view, "menuItemMenu_Popup", null, EventArgs.Empty);
+            Assert.True(Ui.Get<MenuItem>(view, "menuItemRemove").Enabled);
+            Ui.Call(view, "menuItemRemove_Click");
+            Assert.False(File.Exists(Settings.BatchToImageFileName("Batch 1")));
+            Assert.Null(Shown(view));
+        }
+    }
+}
