@@ -822,6 +822,8 @@ namespace JalveNix
             this.listViewBatches.TabIndex = 0;
             this.listViewBatches.View = System.Windows.Forms.View.Details;
             this.listViewBatches.ItemActivate += new System.EventHandler(this.listViewBatches_ItemActivate);
+            // The list can change size without the form, as when the form's scroll bar appears.
+            this.listViewBatches.Resize += new System.EventHandler(this.FormSelectBatch_Resize);
             // 
             // columnHeader1
             // 
