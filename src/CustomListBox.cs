@@ -128,12 +128,14 @@ namespace JalveNix
                         continue;
                     }
                     string number = reading.Cancelled ? "*" : (reading.Index + 1).ToString();
-                    string second = batch.BatchType == ClassBatch.BatchTypes.Climate
-                        ? TimeText(reading.Timestamp)
+                    // A climate row is known by its time of day (the list is narrow), the others by their side.
+                    bool climate = batch.BatchType == ClassBatch.BatchTypes.Climate;
+                    string second = climate
+                        ? reading.Timestamp.ToString("HH:mm:ss")
                         : Encoding.ASCII.GetString(reading.Side, 0, reading.Side.Length).Trim(new char[] { ' ', '\0' });
                     string value = batch.FromBatchStr(column, reading.Value[column]);
                     e.Graphics.DrawString(number, this.Font, brush, rect.X + 2, rect.Y + 1);
-                    e.Graphics.DrawString(second, this.Font, brush, rect.X + 40, rect.Y + 1);
+                    e.Graphics.DrawString(second, this.Font, brush, rect.X + (climate ? 16 : 40), rect.Y + 1);
                     SizeF size = e.Graphics.MeasureString(value, this.Font);
                     e.Graphics.DrawString(value, this.Font, brush, rect.Right - size.Width - 2, rect.Y + 1);
                 }
