@@ -33,7 +33,7 @@ namespace JalveNix
             this.labelHeader.Font = new Font("Tahoma", 8F, FontStyle.Bold);
             this.labelHeader.ForeColor = Color.FromArgb(0, 64, 128);
             this.labelHeader.Location = new Point(4, 7);
-            this.labelHeader.Size = new Size(100, 17);
+            this.labelHeader.Size = new Size(110, 17);
             this.userControlI8Frame1.Controls.Add(this.labelHeader);
             Array views = Enum.GetValues(typeof(ClassAnalysis.AnalysisType));
             imageButtons = new ImageButton[views.Length];
@@ -43,6 +43,8 @@ namespace JalveNix
                 button.Anchor = AnchorStyles.Top | AnchorStyles.Right;
                 button.BackColor = SystemColors.Control;
                 button.Size = new Size(22, 21);
+                // A blank placeholder, as the column buttons have.
+                button.Image = new Bitmap(typeof(UserControlViewSelect), "resources.blank.bmp");
                 button.Tag = views.GetValue(i);
                 button.Name = "imageButton" + views.GetValue(i);
                 button.Click += new EventHandler(this.imageButton_Click);
