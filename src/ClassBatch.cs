@@ -415,6 +415,15 @@ namespace JalveNix
         }
 
         /// <summary>
+        /// The column's step in its stored units, with which the column statistics compare the
+        /// stored readings to the limits: 0.1 um is 0.0001 mm.
+        /// </summary>
+        private double GetColumnStoreResolution(int col)
+        {
+            return ConvertToNoOffset(GetColumnUnits(col), GetColumnStoreUnits(col), GetColumnReadingResolution(col));
+        }
+
+        /// <summary>
         /// Number of decimal places shown for a unit, matching GetBatchReadingFormat.
         /// </summary>
         public static int GetBatchReadingResolution(BatchUnits theUnits)
@@ -501,7 +510,7 @@ namespace JalveNix
         {
             get
             {
-                readingColumn[0].CalculateStats(this, ConvertToNoOffset(GetColumnUnits(0), GetColumnStoreUnits(0), GetColumnReadingResolution(0)), 0);
+                readingColumn[0].CalculateStats(this, GetColumnStoreResolution(0), 0);
                 return readingColumn[0].ValidReadingCount;
             }
         }
@@ -1307,7 +1316,7 @@ namespace JalveNix
         /// </summary>
         public ClassReadingColumn GetReadingColumn(int i)
         {
-            readingColumn[i].CalculateStats(this, ConvertToNoOffset(GetColumnUnits(i), GetColumnStoreUnits(i), GetColumnReadingResolution(i)), i);
+            readingColumn[i].CalculateStats(this, GetColumnStoreResolution(i), i);
             return readingColumn[i];
         } 
 
