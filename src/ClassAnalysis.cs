@@ -115,7 +115,8 @@ namespace JalveNix
 
         /// <summary>
         /// The active type is recorded before the form is shown, so BatchUpdate calls raised while
-        /// the form opens already go to the new screen. Previously shown forms are not hidden here.
+        /// the form opens already go to the new screen. The chosen form is brought to the front,
+        /// opened before or not; previously shown forms are not hidden here.
         /// </summary>
         public void OpenAnalysis(ClassAnalysis.AnalysisType analysisType)
         {
@@ -128,6 +129,7 @@ namespace JalveNix
                     this.formMeasurements = new FormMeasurements();
                 }
                 this.formMeasurements.Show();
+                this.formMeasurements.Activate();
                 return;
 
             case ClassAnalysis.AnalysisType.Details:
@@ -136,6 +138,7 @@ namespace JalveNix
                     this.formDetails = new FormDetails();
                 }
                 this.formDetails.Show();
+                this.formDetails.Activate();
                 return;
 
             case ClassAnalysis.AnalysisType.Individuals:
@@ -144,6 +147,7 @@ namespace JalveNix
                     this.formIndividuals = new FormIndividuals();
                 }
                 this.formIndividuals.Show();
+                this.formIndividuals.Activate();
                 return;
 
             case ClassAnalysis.AnalysisType.Histogram:
@@ -152,6 +156,7 @@ namespace JalveNix
                     this.formHistogram = new FormHistogram();
                 }
                 this.formHistogram.Show();
+                this.formHistogram.Activate();
                 return;
 
             case ClassAnalysis.AnalysisType.Picture:
@@ -160,6 +165,7 @@ namespace JalveNix
                     this.formPicture = new FormPicture();
                 }
                 this.formPicture.Show();
+                this.formPicture.Activate();
                 return;
 
             case ClassAnalysis.AnalysisType.Logging:
@@ -168,6 +174,7 @@ namespace JalveNix
                     this.formLogging = new FormLogging();
                 }
                 this.formLogging.Show();
+                this.formLogging.Activate();
                 return;
             }
         }

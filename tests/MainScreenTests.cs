@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -121,6 +122,14 @@ namespace JalveNix.Tests
             Assert.Equal(ClassAnalysis.AnalysisType.Histogram, Ui.Get<UserControlViewSelect>(histogram, "userControlViewSelectHistogram").SelectedButton);
             Assert.True(ViewButton(histogram, "userControlViewSelectHistogram", ClassAnalysis.AnalysisType.Measurements).Visible);
             Assert.False(ViewButton(histogram, "userControlViewSelectHistogram", ClassAnalysis.AnalysisType.Logging).Visible);
+
+            // Back to Measurements, opened before: the program brings it to the front, and it
+            // shows the reading taken meanwhile.
+            ClassBatch.ActiveBatch.Add(new double[] { 0.058, 0, 0, 0, 0, 0, 0 }, false, Encoding.ASCII.GetBytes("M "));
+            Ui.Call(ViewButton(histogram, "userControlViewSelectHistogram", ClassAnalysis.AnalysisType.Measurements), "OnClick", EventArgs.Empty);
+            Ui.WaitFor(delegate { return Form.ActiveForm == m; });
+            Ui.Pump(300);
+            Assert.Equal("5", Ui.Get<Label>(m, "labelCountValue").Text);
         }
 
         [Fact]

@@ -117,14 +117,11 @@ namespace JalveNix.Tests
             Activated();
         }
 
-        /// <summary>
-        /// The view now open, activated as a window manager does when it comes to the front
-        /// (Xvfb has none).
-        /// </summary>
+        /// <summary>The view now open, once the window manager reports it active.</summary>
         protected Form Activated()
         {
             Form view = Ui.Get<Form>(ClassAnalysis.Instance, "form" + ClassAnalysis.Instance.ActiveAnalysis);
-            Ui.Call(view, "OnActivated", EventArgs.Empty);
+            Ui.WaitFor(delegate { return Form.ActiveForm == view; });
             Ui.Pump(400);
             return view;
         }
