@@ -34,13 +34,13 @@ namespace JalveNix
             double scaleFactor;
             // The larger ratio picks the side that limits the fit. E.g. 640x480 into 320x320 gives
             // ratios 2 and 1, so the factor is 2 and the bitmap is 320x240.
-            if (imageSize.Width/areaWidth > imageSize.Height/areaHeight)
+            if ((double)imageSize.Width/areaWidth > (double)imageSize.Height/areaHeight)
             {
-                scaleFactor = imageSize.Width/areaWidth;
+                scaleFactor = (double)imageSize.Width/areaWidth;
             }
             else
             {
-                scaleFactor = imageSize.Height/areaHeight;
+                scaleFactor = (double)imageSize.Height/areaHeight;
             }
             // Scale the image, based on the above calculations.
             int iWidth = (int)(imageSize.Width / scaleFactor);

@@ -67,7 +67,7 @@ namespace JalveNix
         private void OnBatchProgress(int readings)
         {
             progressBarDownload.Value = Math.Min(readings, progressBarDownload.Maximum);
-            labelProgress.Text = string.Format("{0} of {1} readings", readings, downloadCount);
+            labelProgress.Text = string.Format("{0} of {1} readings", Math.Min(readings, downloadCount), downloadCount);
         }
 
         private void OnBatchDownload(ClassBatch batchFile, string name)

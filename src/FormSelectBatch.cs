@@ -175,8 +175,8 @@ namespace JalveNix
             // Populate the batch list.
             UpdateBatches();
             // Gauges must already be loaded at this point, or SetupGaugeComms cannot find the
-            // saved gauge and throws.
-            if (Settings.ConnectOnStartup)
+            // saved gauge. With no such gauge the program starts disconnected.
+            if (Settings.ConnectOnStartup && Gauges.Instance.IndexOfGauge(Settings.GaugeName) != -1)
             {
                 SetupGaugeComms();
             }

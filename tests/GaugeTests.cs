@@ -163,6 +163,15 @@ namespace JalveNix.Tests
         }
 
         [Fact]
+        public void ConnectOnStartWithTheSavedGaugeGoneStartsDisconnected()
+        {
+            Settings.GaugeName = "Galtadex 456 Test";
+            Settings.ConnectOnStartup = true;
+            StartProgram();
+            Assert.Equal("Disconnected.", Status);
+        }
+
+        [Fact]
         public void ClimateLoggingPollsAtTheIntervalIntoAllSevenColumns()
         {
             AddGauge("Galtadex 319 Test", GaugeStandIns.Address319, "1234", GaugeItem.GaugeTypes.gt319);

@@ -11,16 +11,16 @@ namespace JalveNix.Tests
     {
         readonly string photos = Ui.NewFolder();
 
-        /// <summary>A 640 x 480 picture: red on the left half, blue on the right.</summary>
-        string Photo(string name, ImageFormat format)
+        /// <summary>A picture, 640 x 480 unless told: red on the left half, blue on the right.</summary>
+        string Photo(string name, ImageFormat format, int width = 640, int height = 480)
         {
             string file = Path.Combine(photos, name);
-            using (Bitmap b = new Bitmap(640, 480))
+            using (Bitmap b = new Bitmap(width, height))
             {
                 using (Graphics g = Graphics.FromImage(b))
                 {
-                    g.FillRectangle(Brushes.Red, 0, 0, 320, 480);
-                    g.FillRectangle(Brushes.Blue, 320, 0, 320, 480);
+                    g.FillRectangle(Brushes.Red, 0, 0, width / 2, height);
+                    g.FillRectangle(Brushes.Blue, width / 2, 0, width - width / 2, height);
                 }
                 b.Save(file, format);
             }
@@ -73,7 +73,7 @@ namespace JalveNix.Tests
             Control frame = Ui.Get<Control>(view, "userControlI8FramePicture");
             Bitmap shown = Shown(view);
             Assert.NotNull(shown);
-            Assert.True(shown.Width <= frame.Width + 8 && shown.Height <= frame.Height + 8);
+            Assert.True(shown.Width <= frame.Width - 2 && shown.Height <= frame.Height - 2, shown.Size.ToString());
             Assert.Equal(640.0 / 480, (double)shown.Width / shown.Height, 1);
             Color left = shown.GetPixel(shown.Width / 4, shown.Height / 2);
             Color right = shown.GetPixel(shown.Width * 3 / 4, shown.Height / 2);
@@ -90,6 +90,21 @@ namespace JalveNix.Tests
             Ui.Call(view, "menuItemRemove_Click");
             Assert.False(File.Exists(Settings.BatchToImageFileName("Batch 1")));
             Assert.Null(Shown(view));
+        }
+
+        [Fact]
+        public void APictureSmallerThanTheFrameIsScaledUpToFitIt()
+        {
+            WriteBatch("Batch 1", ClassBatch.BatchTypes.Thickness, 0.05);
+            StartProgram();
+            FormPicture view = OpenPictureView("Batch 1");
+            PickFile(Photo("small.jpg", ImageFormat.Jpeg, 8, 6));
+            Ui.Call(view, "menuItemSelectPicture_Click");
+            Control frame = Ui.Get<Control>(view, "userControlI8FramePicture");
+            Bitmap shown = Shown(view);
+            Assert.True(shown.Width <= frame.Width - 2 && shown.Height <= frame.Height - 2, shown.Size.ToString());
+            Assert.True(shown.Width >= frame.Width - 4 || shown.Height >= frame.Height - 4, shown.Size.ToString());
+            Assert.Equal(8.0 / 6, (double)shown.Width / shown.Height, 1);
         }
     }
 }
