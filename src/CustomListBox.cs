@@ -136,8 +136,8 @@ namespace JalveNix
                     string value = batch.FromBatchStr(column, reading.Value[column]);
                     e.Graphics.DrawString(number, this.Font, brush, rect.X + 2, rect.Y + 1);
                     // The time starts clear of the row number, however wide that is.
-                    float numberRight = rect.X + 2 + e.Graphics.MeasureString(number, this.Font).Width;
-                    e.Graphics.DrawString(second, this.Font, brush, climate ? Math.Max(rect.X + 16, numberRight + 2) : rect.X + 40, rect.Y + 1);
+                    float secondX = climate ? Math.Max(rect.X + 16, rect.X + 4 + e.Graphics.MeasureString(number, this.Font).Width) : rect.X + 40;
+                    e.Graphics.DrawString(second, this.Font, brush, secondX, rect.Y + 1);
                     SizeF size = e.Graphics.MeasureString(value, this.Font);
                     e.Graphics.DrawString(value, this.Font, brush, rect.Right - size.Width - 2, rect.Y + 1);
                 }
