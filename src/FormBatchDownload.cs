@@ -27,7 +27,8 @@ namespace JalveNix
 			{
 				ClassBatchHeader batch = (ClassBatchHeader) batches[n];
 				batch.Download = listViewBatches.Items[n].Checked;
-				formDownloadBatches.DownloadCount += batch.Readings;
+				if (batch.Download)
+					formDownloadBatches.DownloadCount += batch.Readings;
 			}
             // With a zero count, nothing is sent to the gauge, but the form still closes with OK.
             if (formDownloadBatches.DownloadCount > 0)
