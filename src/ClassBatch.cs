@@ -328,9 +328,6 @@ namespace JalveNix
             }
             return "";
         }
-        /// <summary>
-        /// CalibrationMethods.Rough has no case here, so it returns an empty string.
-        /// </summary>
         public static string GetCalibrationMethods(CalibrationMethods theCalibrationMethods)
         {
             switch (theCalibrationMethods)
@@ -341,6 +338,8 @@ namespace JalveNix
                     return "Smooth";
                 case CalibrationMethods.TwoPoint:
                     return "TwoPoint";
+                case CalibrationMethods.Rough:
+                    return "Rough";
                 case CalibrationMethods.SS :
                     return "SS";
                 case CalibrationMethods.ZeroOffset:

@@ -42,6 +42,7 @@ namespace JalveNix
 			IntPtr pidl;
 			r = SHGetSpecialFolderLocation(IntPtr.Zero, CSIDL_PERSONAL, out pidl);
 			r = SHGetPathFromIDList(pidl, s);
+			Marshal.FreeCoTaskMem(pidl);
 			return s.ToString();
 		}
 	}

@@ -81,6 +81,9 @@ namespace JalveNix
 										// Subject
 										msg.SetSubject(subject);
 
+										// Body
+										msg.SetBody(body);
+
 										// Attachments    
 										foreach (string file in attachments)
 										{

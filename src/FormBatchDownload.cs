@@ -94,7 +94,9 @@ namespace JalveNix
 		private void FormBatchDownload_Closed(object sender, System.EventArgs e)
 		{
 			// A new delegate with the same target and method removes the one added in Load. The
-			// gauge returns to reading mode whether the form closes with OK or Cancel.
+			// gauge returns to reading mode whether the form closes with OK or Cancel, and the
+			// poll for batch mode stops.
+			timerBatchMode.Enabled = false;
 			ClassConnection.Instance.BatchList -= new ClassConnection.BatchListEventHandler(OnBatchList);
 			ClassConnection.Instance.GaugeThread.GaugeMode = ClassGaugeThread.GaugeModeType.SwitchToReading;
 		}

@@ -278,8 +278,9 @@ namespace JalveNix
                     System.IO.File.Copy(photoDialog.FileName,ClassBatch.ActiveBatch.ImageFileName);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
             finally
             {
@@ -418,10 +419,11 @@ namespace JalveNix
                 // Draw loading notification
                 String initialText = "Please Wait...";
 
-                e.Graphics.DrawString(initialText, this.Font                    
-                    , new SolidBrush(Color.Black),
-                    this.userControlI8FramePicture.ClientRectangle.Width / 2 - e.Graphics.MeasureString(initialText, this.Font).Width / 2, 
-                    this.userControlI8FramePicture.ClientRectangle.Height / 2 - e.Graphics.MeasureString(initialText, this.Font).Height / 2);
+                using (SolidBrush blackBrush = new SolidBrush(Color.Black))
+                    e.Graphics.DrawString(initialText, this.Font                    
+                        , blackBrush,
+                        this.userControlI8FramePicture.ClientRectangle.Width / 2 - e.Graphics.MeasureString(initialText, this.Font).Width / 2, 
+                        this.userControlI8FramePicture.ClientRectangle.Height / 2 - e.Graphics.MeasureString(initialText, this.Font).Height / 2);
             }
         }
 

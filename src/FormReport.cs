@@ -110,6 +110,7 @@ namespace JalveNix
 				fileNames.AddRange(formReportBatches.FileNames);
 				UpdateBatches();
 			}
+			formReportBatches.Dispose();
 		}
 		
 		private void menuItemDone_Click(object sender, System.EventArgs e)
@@ -186,6 +187,7 @@ namespace JalveNix
 				string[] emails = (string[])formSelectContact.ContactEmails.ToArray(typeof(string));
 				textBoxEmailTo.Text = String.Join(";", emails);
 			}
+			formSelectContact.Dispose();
 		}
 
 		private void menuItemSelectCcContacts_Click(object sender, System.EventArgs e)
@@ -198,6 +200,7 @@ namespace JalveNix
 				string[] emails = (string[])formSelectContact.ContactEmails.ToArray(typeof(string));
 				textBoxCC.Text = String.Join(";", emails);
 			}			
+			formSelectContact.Dispose();
 		}
 	}
 }

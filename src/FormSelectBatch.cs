@@ -447,9 +447,9 @@ namespace JalveNix
                     // Try to move the batch file and change the name of the list item.
                     try
                     {
-                        // If the move fails, for example because the name is taken, the exception
-                        // is swallowed and the row keeps its old name. The image is only moved
-                        // after the batch file has been moved.
+                        // If the move fails, for example because the name is taken, the error is
+                        // shown and the list is read again. The image is only moved after the batch
+                        // file has been moved.
                         File.Move(oldFileName, newFileName);
 
                         // Move the image too.
@@ -460,9 +460,10 @@ namespace JalveNix
 
                         listViewBatches.Items[listViewBatches.SelectedIndices[0]].Text = rename.FileName;
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        // Do nothing!
+                        MessageBox.Show(ex.Message);
+                        UpdateBatches();
                     }
                 }
             }

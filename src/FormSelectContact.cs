@@ -22,6 +22,8 @@ namespace JalveNix
 
 		const int folderContactsConst = 10;
 
+		// Logged on from Load until the form closes, so View Details can fetch a listed contact.
+		private PocketOutlook.Application poiApp;
 		private ItemCollection poicContactsCollection;
 		private ArrayList contactEmails;
 
@@ -98,6 +100,7 @@ namespace JalveNix
 			this.Name = "FormSelectContact";
 			this.Text = "VelvoroMaster Mobile";
 			this.Load += new System.EventHandler(this.FormSelectContact_Load);
+			this.Closed += new System.EventHandler(this.FormSelectContact_Closed);
 			this.ResumeLayout(false);
 		}
 		#endregion
@@ -127,7 +130,7 @@ namespace JalveNix
 			
 				try 
 				{
-					PocketOutlook.Application poiApp = new PocketOutlook.Application();
+					poiApp = new PocketOutlook.Application();
 
 					poiApp.Logon();
 					poicContactsCollection = poiApp.GetDefaultFolder(folderContactsConst).Items;
@@ -191,10 +194,9 @@ namespace JalveNix
 							listViewContacts.Items.Insert(0, listItem);
 						}
 					}
-					
-					poiApp.Logoff();
 				}
-				catch(System.Exception ex) {MessageBox.Show(ex.ToString());}
+				// Done would drop the preset addresses that were not listed; Cancel keeps them.
+				catch(System.Exception ex) {MessageBox.Show(ex.ToString()); menuItemDone.Enabled = false;}
 
 			}
 			finally
@@ -206,6 +208,12 @@ namespace JalveNix
 			this.listViewContacts.Columns[0].Width = this.listViewContacts.ClientRectangle.Width - this.listViewContacts.Columns[1].Width;
 		}
 		
+		private void FormSelectContact_Closed(object sender, System.EventArgs e)
+		{
+			if (poiApp != null)
+				poiApp.Logoff();
+		}
+
 		private void menuItemDone_Click(object sender, System.EventArgs e)
 		{
 			//save the selected contacts e-mails

@@ -50,6 +50,20 @@ namespace JalveNix
         public IntPtr Reserved;
     }
 
+    [StructLayout(LayoutKind.Sequential)]
+    public struct ImageInfo
+    {
+        public Guid RawDataFormat;
+        public PixelFormatID PixelFormat;
+        public uint Width;
+        public uint Height;
+        public uint TileWidth;
+        public uint TileHeight;
+        public double Xdpi;
+        public double Ydpi;
+        public uint Flags;
+    }
+
     [ComImport, Guid("327ABDA7-072B-11D3-9D7B-0000F81EF32E"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IImagingFactory
     {
@@ -73,7 +87,8 @@ namespace JalveNix
     {
         /// <summary>The image's size in hundredths of a millimetre.</summary>
         uint GetPhysicalDimension(out Size size);
-        uint GetImageInfo(IntPtr imageInfo);
+        /// <summary>Among others, the image's size in pixels.</summary>
+        uint GetImageInfo(out ImageInfo imageInfo);
         uint SetImageFlags(uint flags);
         uint Draw(IntPtr hdc, ref Rectangle dstRect, IntPtr srcRect);
         uint PushIntoSink(IntPtr sink);

@@ -1,7 +1,7 @@
 // Stand-in for MAPIEx (the handheld's MAPI mail wrapper): only the members the program calls.
 // The message stores are the comma-separated names in JALVENIX_MAIL_STORES (default
-// "ActiveSync"); a sent message is written as a folder (message.txt with its recipients and
-// subject, plus copies of the attachments) into the folder named by JALVENIX_OUTBOX (default
+// "ActiveSync"); a sent message is written as a folder (message.txt with its recipients, subject
+// and body, plus copies of the attachments) into the folder named by JALVENIX_OUTBOX (default
 // ~/JalveNixOutbox), where a person can read it.
 using System;
 using System.Collections.Generic;
@@ -94,6 +94,7 @@ namespace MAPIEx
         string store;
         Priority priority;
         string subject = "";
+        string body = "";
         readonly List<string> recipients = new List<string>();
         readonly List<string> attachments = new List<string>();
 
@@ -118,6 +119,11 @@ namespace MAPIEx
         public void SetSubject(string subject)
         {
             this.subject = subject;
+        }
+
+        public void SetBody(string body)
+        {
+            this.body = body;
         }
 
         public bool AddAttachment(string file)
@@ -146,6 +152,8 @@ namespace MAPIEx
                 text.AppendLine("Attachment: " + Path.GetFileName(a));
                 File.Copy(a, Path.Combine(folder, Path.GetFileName(a)), true);
             }
+            text.AppendLine("Body:");
+            text.Append(body);
             File.WriteAllText(Path.Combine(folder, "message.txt"), text.ToString());
             return true;
         }

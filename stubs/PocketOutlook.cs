@@ -15,10 +15,16 @@ namespace PocketOutlook
         public string Email3Address = "";
     }
 
-    /// <summary>The items of a folder; Item is 1-based, as in Pocket Outlook.</summary>
+    /// <summary>
+    /// The items of a folder; Item is 1-based, as in Pocket Outlook, and reaches the store only
+    /// while the session that read the folder is logged on.
+    /// </summary>
     public class ItemCollection
     {
         readonly List<object> items = new List<object>();
+        readonly Application session;
+
+        internal ItemCollection(Application session) { this.session = session; }
 
         internal void Add(object item) { items.Add(item); }
 
@@ -29,13 +35,17 @@ namespace PocketOutlook
 
         public object Item(int index)
         {
+            if (!session.LoggedOn)
+                throw new InvalidOperationException("The session has logged off.");
             return items[index - 1];
         }
     }
 
     public class Folder
     {
-        public readonly ItemCollection Items = new ItemCollection();
+        public readonly ItemCollection Items;
+
+        internal Folder(Application session) { Items = new ItemCollection(session); }
     }
 
     public class Application
@@ -47,11 +57,13 @@ namespace PocketOutlook
 
         public void Logoff() { loggedOn = false; }
 
+        internal bool LoggedOn { get { return loggedOn; } }
+
         public Folder GetDefaultFolder(int folder)
         {
             if (!loggedOn)
                 throw new InvalidOperationException("Logon first.");
-            Folder result = new Folder();
+            Folder result = new Folder(this);
             string file = Environment.GetEnvironmentVariable("JALVENIX_CONTACTS");
             if (folder != olFolderContacts || string.IsNullOrEmpty(file) || !File.Exists(file))
                 return result;

@@ -82,6 +82,7 @@ namespace JalveNix.Tests
             Assert.Contains("Subject: " + ClassReport.Subject, message);
             Assert.Contains("Attachment: Batch 1.txt", message);
             Assert.Contains("Attachment: Batch 2.txt", message);
+            Assert.EndsWith("Body:" + Environment.NewLine + "Batch 1\r\nBatch 2\r\n", message);
             string export = File.ReadAllText(Path.Combine(messages[0], "Batch 1.txt"));
             Assert.Contains("Readings #: 1", export);
             Assert.Contains("Mean: 50.0", export);

@@ -105,6 +105,18 @@ namespace JalveNix.Tests
             Assert.True(shown.Width <= frame.Width - 2 && shown.Height <= frame.Height - 2, shown.Size.ToString());
             Assert.True(shown.Width >= frame.Width - 4 || shown.Height >= frame.Height - 4, shown.Size.ToString());
             Assert.Equal(8.0 / 6, (double)shown.Width / shown.Height, 1);
+
+            // Scaled by its pixels, whatever resolution the file gives across and down.
+            string uneven = Photo("uneven.jpg", ImageFormat.Jpeg, 80, 60);
+            byte[] jpeg = File.ReadAllBytes(uneven);
+            jpeg[13] = 1; // the JFIF density: dots per inch, 72 across and 144 down
+            jpeg[15] = 72;
+            jpeg[17] = 144;
+            File.WriteAllBytes(uneven, jpeg);
+            PickFile(uneven);
+            Ui.Call(view, "menuItemSelectPicture_Click");
+            shown = Shown(view);
+            Assert.Equal(80.0 / 60, (double)shown.Width / shown.Height, 1);
         }
     }
 }

@@ -1,8 +1,7 @@
 /* Stand-in for the Windows CE imaging library as COM hands it out: CoCreateInstance (which
    Mono looks for in ole32) answers the ImagingFactory class with a factory whose images are
    decoded and scaled by libgdiplus. Only what the program calls does work: CreateImageFromFile,
-   IImage.GetPhysicalDimension (in hundredths of a millimetre, as the library gives it),
-   CreateBitmapFromImage, and IBitmapImage.LockBits / UnlockBits. Windows CE's backslashes in
+   IImage.GetImageInfo (the size in pixels and the resolution), CreateBitmapFromImage, and IBitmapImage.LockBits / UnlockBits. Windows CE's backslashes in
    file names are read as this host's slashes. */
 #include <stdint.h>
 #include <stdlib.h>
@@ -13,6 +12,7 @@ typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 typedef struct { int32_t cx, cy; } SIZE;
 typedef struct { int32_t left, top, right, bottom; } RECT;
 typedef struct { uint32_t Width, Height; int32_t Stride; int32_t PixelFormat; void *Scan0; uintptr_t Reserved; } BitmapData;
+typedef struct { GUID RawDataFormat; int32_t PixelFormat; uint32_t Width, Height, TileWidth, TileHeight; double Xdpi, Ydpi; uint32_t Flags; } ImageInfo;
 
 #define S_OK 0
 #define E_NOINTERFACE ((HRESULT)0x80004002)
@@ -22,7 +22,6 @@ typedef struct { uint32_t Width, Height; int32_t Stride; int32_t PixelFormat; vo
 #define REGDB_E_CLASSNOTREG ((HRESULT)0x80040154)
 #define PixelFormat24bppRGB 0x00021808
 #define ImageLockModeRead 1
-#define HIMETRIC_PER_INCH 2540.0
 
 /* libgdiplus's flat API */
 typedef struct { uint32_t GdiplusVersion; void *DebugEventCallback; int SuppressBackgroundThread; int SuppressExternalCodecs; } GdiplusStartupInput;
@@ -97,23 +96,21 @@ static object *make(void **vtbl, const GUID *iid, void *image)
 }
 
 /* IImage */
-static HRESULT Image_GetPhysicalDimension(object *self, SIZE *size)
+static HRESULT Image_GetImageInfo(object *self, ImageInfo *info)
 {
-    uint32_t w, h;
     float dx = 0, dy = 0;
-    GdipGetImageWidth(self->image, &w);
-    GdipGetImageHeight(self->image, &h);
+    memset(info, 0, sizeof *info);
+    GdipGetImageWidth(self->image, &info->Width);
+    GdipGetImageHeight(self->image, &info->Height);
     GdipGetImageHorizontalResolution(self->image, &dx);
     GdipGetImageVerticalResolution(self->image, &dy);
-    if (dx <= 0) dx = 96;
-    if (dy <= 0) dy = 96;
-    size->cx = (int32_t)(w * HIMETRIC_PER_INCH / dx + 0.5);
-    size->cy = (int32_t)(h * HIMETRIC_PER_INCH / dy + 0.5);
+    info->Xdpi = dx;
+    info->Ydpi = dy;
     return S_OK;
 }
 
-static void *image_vtbl[] = { QueryInterface, AddRef, Release, Image_GetPhysicalDimension,
-    NotImplemented, NotImplemented, NotImplemented, NotImplemented, NotImplemented };
+static void *image_vtbl[] = { QueryInterface, AddRef, Release, NotImplemented,
+    Image_GetImageInfo, NotImplemented, NotImplemented, NotImplemented, NotImplemented };
 
 /* IBitmapImage */
 static HRESULT Bitmap_GetSize(object *self, SIZE *size)
