@@ -102,6 +102,7 @@ namespace JalveNix
         {
             trace.Close();
             stream.Close();
+            trace = null;
         }
 
         enum TraceState
@@ -142,7 +143,7 @@ namespace JalveNix
 
             // Printable bytes are written as characters, and the rest as two-digit hex in
             // brackets, such as [1C].
-            if (value >= 32 && value < 129)
+            if (value >= 32 && value < 127)
                 trace.Write((char)value);
             else
                 trace.Write("[" + value.ToString("X2") + "]");
@@ -458,7 +459,7 @@ namespace JalveNix
 
                     string value = this.PS(packet.Data, 0);
 
-                    if (value.Substring(0, 4) == "E319")
+                    if (value.StartsWith("E319"))
                         return;
                 }
             }

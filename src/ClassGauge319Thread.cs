@@ -185,18 +185,18 @@ namespace JalveNix
                     ClassBlueToothSelect.Instance.SetAddress(bda);
                     if (ConnectionStatus != null)
                         ConnectionStatus("Authenticating...");
-                    // Both failure returns only happen when a ConnectionStatus handler is
-                    // attached. Without one, the code goes on to the next step after a failure.
-                    if (!ClassBlueToothSelect.Instance.Bond(pinCode) && ConnectionStatus != null)
+                    if (!ClassBlueToothSelect.Instance.Bond(pinCode))
                     {
-                        ConnectionStatus("Authentication failed.");
+                        if (ConnectionStatus != null)
+                            ConnectionStatus("Authentication failed.");
                         return;
                     }
                     if (ConnectionStatus != null)
                         ConnectionStatus("Connecting...");
-                    if (!ClassBlueToothSelect.Instance.Open() && ConnectionStatus != null)
+                    if (!ClassBlueToothSelect.Instance.Open())
                     {
-                        ConnectionStatus("Connection failed.");
+                        if (ConnectionStatus != null)
+                            ConnectionStatus("Connection failed.");
                         return;
                     }
                     if (ConnectionStatus != null)

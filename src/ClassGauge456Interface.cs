@@ -56,6 +56,7 @@ namespace JalveNix
 		{
 			trace.Close();
 			stream.Close();
+			trace = null;
 		}
 
 		private void WriteTraceByte(byte value, TraceState newState)
@@ -80,9 +81,9 @@ namespace JalveNix
 					}
 					traceState = newState;
 				}
-				// Bytes from 32 to 128 are written as characters and everything else as [XX] hex.
+				// Bytes from 32 to 126 are written as characters and everything else as [XX] hex.
 				// For example, 0x06 appears as [06].
-				if ((value > 31) && (value < 129))
+				if ((value > 31) && (value < 127))
 				{
 					trace.Write((char)value);
 				}
@@ -432,8 +433,7 @@ namespace JalveNix
 		{
 			int timeout = Environment.TickCount;
 			// Keeps sending '*' until a packet whose first field starts with the expected model
-			// code arrives, or until POLL_TIMEOUT runs out. If the first field is shorter than 4
-			// characters, Substring throws.
+			// code arrives, or until POLL_TIMEOUT runs out.
 			while (Environment.TickCount - timeout < POLL_TIMEOUT)
 			{
 				SendChar('*');
@@ -445,14 +445,14 @@ namespace JalveNix
 					switch (gaugeType)
 					{
 						case GaugeItem.GaugeTypes.gt456:
-							if (PS(packet.Data, 0).Substring(0, 4) == "E456")
+							if (PS(packet.Data, 0).StartsWith("E456"))
 							{
 								return;
 							}
 							break;
 
 						case GaugeItem.GaugeTypes.gt224:
-							if (PS(packet.Data, 0).Substring(0, 4) == "E224")
+							if (PS(packet.Data, 0).StartsWith("E224"))
 							{
 								return;
 							}

@@ -174,7 +174,7 @@ namespace JalveNix
 		}
         /// <summary>
         /// The finalizer calls Stop, which uses commsThread. If Start was never called, commsThread
-        /// is null there.
+        /// is null there and there is nothing to wait for.
         /// </summary>
         ~ClassGaugeThread()
         {
@@ -192,7 +192,8 @@ namespace JalveNix
             ContinueLoop = false;
             // Waits up to 5 seconds for the loop to see ContinueLoop and leave. The call returns
             // even if the thread is still running.
-            commsThread.Join(5000);
+            if (commsThread != null)
+                commsThread.Join(5000);
         }
 
         public virtual void DoThreadLoop()

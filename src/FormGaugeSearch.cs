@@ -251,8 +251,9 @@ namespace JalveNix
 
 		/// <summary>
 		/// Runs on the search thread. Inquiry blocks until the search ends; the terminated check
-		/// skips marshalling to the UI thread once closing has begun, because Closing waits on Join
-		/// on that thread.
+		/// skips marshalling to the UI thread once closing has begun. The list is filled through
+		/// BeginInvoke, which does not wait for the UI thread, because Closing waits on Join on
+		/// this thread.
 		/// </summary>
 		private void DoInquire()
 		{
@@ -262,7 +263,7 @@ namespace JalveNix
 				if (terminated)
 					return;
 			}
-			this.Invoke(m_DelegateSearchFinished);
+			this.BeginInvoke(m_DelegateSearchFinished);
 
 		}
 
@@ -329,6 +330,7 @@ namespace JalveNix
 				this.DialogResult = DialogResult.OK;
 				this.Close();
 			}
+			frmPinCode.Dispose();
 		}
 
 		private void menuItemCancel_Click(object sender, System.EventArgs e)

@@ -316,9 +316,9 @@ namespace JalveNix {
     }
 
     private int GetIntervalMiliSeconds(int interval, ClassBatch.IntervalTypes intervalType) {
-      // Multiplies in int, so large spans overflow: 9999 days is 9999 * SecondsPerType[days] *
-      // 1000, far beyond int range; only small intervals stay positive.
-      return ClassBatch.SecondsPerType[(int)intervalType] * interval * 1000;
+      // Multiplies in long, since 9999 days is far beyond int range; a span past int range (about
+      // 24 days) becomes the longest period the gauge thread can wait.
+      return (int)Math.Min((long)ClassBatch.SecondsPerType[(int)intervalType] * interval * 1000, int.MaxValue);
     }
 
     private void buttonStartLogging_Click(object sender, EventArgs e) {

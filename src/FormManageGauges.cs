@@ -112,6 +112,7 @@ namespace JalveNix
 				item.Type=GaugeItem.GaugeTypes.gt456;
 				UpdateGaugeListView();
 			}
+			frmSearch.Dispose();
 		}
 
 		private void menuItemAddGaugeProfile_Click(object sender, System.EventArgs e)
@@ -133,6 +134,7 @@ namespace JalveNix
 				item.Type=GaugeItem.GaugeTypes.gt224;
 				UpdateGaugeListView();
 			}
+			frmSearch.Dispose();
 		}
 
 		private void menuItemAddGaugeClimate_Click(object sender, System.EventArgs e)
@@ -154,6 +156,7 @@ namespace JalveNix
 				item.Type=GaugeItem.GaugeTypes.gt319;
 				UpdateGaugeListView();
 			}
+			frmSearch.Dispose();
 		}
 
 		private void menuItemDeleteGauge_Click(object sender, System.EventArgs e)

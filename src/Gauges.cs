@@ -74,12 +74,13 @@ namespace JalveNix
                         XmlNodeList childNodes = rootNode.ChildNodes.Item(0).ChildNodes;
                         // Cleared only after the file has parsed, so a missing or unreadable file
                         // keeps the current list. A bad entry stops the load, keeping the entries
-                        // read before it.
+                        // read before it; a gauge is listed only once its entry has been read.
                         aList.Clear();
                         for (int i = 0; i < childNodes.Count; i++)
                         {
-                            GaugeItem aGauge = Add();
+                            GaugeItem aGauge = new GaugeItem();
                             aGauge.LoadFromNodeList(childNodes.Item(i));
+                            aList.Add(aGauge);
                         }
                     }
                 }

@@ -199,6 +199,13 @@ namespace JalveNix.Tests
             int count = ClassBatch.ActiveBatch.Count;
             Ui.Pump(1500);
             Assert.Equal(count, ClassBatch.ActiveBatch.Count);
+
+            // 30 days is past the range of milliseconds the thread counts in: it waits the longest it can.
+            Ui.Get<NumericUpDown>(logging, "numericUpDownInterval").Value = 30;
+            Ui.Get<DomainUpDown>(logging, "domainUpDownIntervalType").SelectedIndex = (int)ClassBatch.IntervalTypes.itDays;
+            Ui.Call(logging, "buttonStartLogging_Click");
+            Assert.Equal(int.MaxValue, ClassConnection.Instance.GaugeThread.Interval);
+            Ui.Call(logging, "buttonStopLogging_Click");
         }
 
         [Fact]

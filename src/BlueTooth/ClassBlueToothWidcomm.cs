@@ -144,7 +144,10 @@ namespace JalveNix.BlueTooth
 
         public override void Shutdown()
         {
-            ShutdownWidcomm();
+            lock (instance)
+            {
+                ShutdownWidcomm();
+            }
         }
 
         public override void Inquiry()

@@ -449,6 +449,9 @@ namespace JalveNix.BlueTooth
                 // Drops bytes left from a previous link, so Read returns only data from this
                 // connection.
                 internalBuffer.Clear();
+                // A link left open by an earlier Open is closed before it is replaced.
+                if (clientSocket != null)
+                    clientSocket.Close();
                 clientSocket = new Socket((AddressFamily)32, SocketType.Stream, ProtocolType.Ggp);
                 // activeBDA is reversed for the endpoint: activeBDA[5] becomes bda[0].
                 for (int i = 0; i < 6; i++)
@@ -495,6 +498,7 @@ namespace JalveNix.BlueTooth
                 }
                 catch
                 {
+                    clientSocket.Close();
                     return false;
                 }
             }
