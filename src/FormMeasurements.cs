@@ -338,14 +338,19 @@ namespace JalveNix
 			String strLastMeasurement = " -" + ClassBatch.ActiveBatch.FromBatchStr(ClassBatch.ActiveColumn, 1.0);
 			Rectangle clientRect = userControlReading.ClientRectangle;
 			float sizeLastMeasurement = 36;
-			Font i8Font = new Font("Tahoma", sizeLastMeasurement, FontStyle.Bold);
-			float i8FrameMinimumWidth = e.Graphics.MeasureString("WWWWW", new Font("Tahoma", 9, FontStyle.Bold)).Width;
+			Font i8Font = null;
+			float i8FrameMinimumWidth;
+			using (Font minimumWidthFont = new Font("Tahoma", 9, FontStyle.Bold))
+				i8FrameMinimumWidth = e.Graphics.MeasureString("WWWWW", minimumWidthFont).Width;
 			// Shrinks the font by 0.1 pt until a sample string of the same format (" -" plus the
 			// formatted value 1.0) fits the frame width minus 55 px. The size therefore depends on
 			// the column format, not on the current reading, so it stays steady from one reading
 			// to the next.
 			while (sizeLastMeasurement > 0)
 			{
+				// Each size tried is a new font; the one before it is no longer needed.
+				if (i8Font != null)
+					i8Font.Dispose();
 				if (e.Graphics.MeasureString(strLastMeasurement, i8Font = new Font("Tahoma", sizeLastMeasurement, FontStyle.Bold)).Width > clientRect.Width - (55))
 				{
 					sizeLastMeasurement -= 0.1f;
@@ -362,11 +367,13 @@ namespace JalveNix
 				// Right-aligns the reading so its right edge sits one "WWWWW" (9 pt Tahoma) width
 				// in from the frame's right edge, leaving room for the units label. Vertical
 				// centring uses the sample string's height so the baseline does not move.
-				e.Graphics.DrawString(lastMeasurement[ClassBatch.ActiveColumn],
-				i8Font, new SolidBrush(Color.Black),
-				clientRect.Right - i8FrameMinimumWidth - e.Graphics.MeasureString(lastMeasurement[ClassBatch.ActiveColumn], i8Font).Width,
-				clientRect.Height / 2 - e.Graphics.MeasureString(strLastMeasurement, i8Font).Height / 2);
+				using (SolidBrush blackBrush = new SolidBrush(Color.Black))
+					e.Graphics.DrawString(lastMeasurement[ClassBatch.ActiveColumn],
+					i8Font, blackBrush,
+					clientRect.Right - i8FrameMinimumWidth - e.Graphics.MeasureString(lastMeasurement[ClassBatch.ActiveColumn], i8Font).Width,
+					clientRect.Height / 2 - e.Graphics.MeasureString(strLastMeasurement, i8Font).Height / 2);
 			}
+			i8Font.Dispose();
 		}
 
 		private void menuItemClearWarnings_Click(object sender, EventArgs e)

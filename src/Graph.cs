@@ -29,8 +29,12 @@ namespace JalveNix
         {
             // Required by .NET Compact Framework designer
             if (disposing)
+            {
                 if (components != null)
                     components.Dispose();
+                if (bmpOffscreen != null)
+                    bmpOffscreen.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -61,6 +65,8 @@ namespace JalveNix
             {
                 lastBatchUpdated = 0;
                 lastColumn = -1;
+                if (bmpOffscreen != null)
+                    bmpOffscreen.Dispose();
                 bmpOffscreen = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
             }
             else if (this.lastBatchUpdated == ClassBatch.ActiveBatch.LastModified && this.lastColumn == ClassBatch.ActiveColumn)
@@ -72,12 +78,14 @@ namespace JalveNix
             Graphics gOff = Graphics.FromImage(this.bmpOffscreen);
 
             graphDraw.Draw(gOff, this.ClientRectangle);
+            gOff.Dispose();
         }
 
         protected override void OnResize(EventArgs e)
         {
             // Repaints with the existing bitmap; a new size is picked up only by the next
             // UpdateGraph.
+            base.OnResize(e);
             this.Refresh();	
         }
 
@@ -92,14 +100,16 @@ namespace JalveNix
             else
             {
                 string wText = "Please Wait...";
-                e.Graphics.DrawString(wText, this.Font, new SolidBrush(Color.Black), this.ClientRectangle.Width / 2 - e.Graphics.MeasureString(wText, this.Font).Width / 2, this.ClientRectangle.Height / 2 - e.Graphics.MeasureString(wText, this.Font).Height / 2);
+                using (SolidBrush blackBrush = new SolidBrush(Color.Black))
+                    e.Graphics.DrawString(wText, this.Font, blackBrush, this.ClientRectangle.Width / 2 - e.Graphics.MeasureString(wText, this.Font).Width / 2, this.ClientRectangle.Height / 2 - e.Graphics.MeasureString(wText, this.Font).Height / 2);
             }
             Rectangle border = this.ClientRectangle;
             // Shrunk by one because DrawRectangle draws its right and bottom edges one pixel
             // beyond the given width and height.
             border.Width -= 1;
             border.Height -= 1;
-            e.Graphics.DrawRectangle(new Pen(Color.Black),border);
+            using (Pen blackPen = new Pen(Color.Black))
+                e.Graphics.DrawRectangle(blackPen, border);
         }
         #endregion Control Painting Event Handler
     }

@@ -88,10 +88,10 @@ namespace JalveNix
             double highLimitInPixels = 0;
             double lowLimitInPixels = 0;
 
-            Brush whiteBrush = new SolidBrush(Color.FromArgb(255,255,255));
             // Cleared first, so an empty batch or a plot area under 20 pixels leaves a blank white
             // graph.
-            gxOff.FillRectangle(whiteBrush, clientRectangle);
+            using (Brush whiteBrush = new SolidBrush(Color.FromArgb(255,255,255)))
+                gxOff.FillRectangle(whiteBrush, clientRectangle);
 
             if (ClassBatch.ActiveBatch.ValidReadingCount == 0) { return; }
             ClassReadingColumn activeColumn = ClassBatch.ActiveBatch.GetReadingColumn(ClassBatch.ActiveColumn);
@@ -143,6 +143,10 @@ namespace JalveNix
             // 10 becomes round(1.25)*8-8 = 0, and the maximum is 0+6*8 = 48.
             decimals = Math.Max(4,(int)(gaugeRange / digital) + 2);
             m_minYValue = Math.Round(m_minYValue / digital) * digital - digital;
+            // A minimum rounded down by almost half a step can leave the top under the maximum;
+            // one more step covers it.
+            if (m_minYValue + decimals * digital < m_maxYValue)
+                decimals++;
             m_maxYValue = m_minYValue + decimals * digital;
             gaugeRange = m_maxYValue - m_minYValue;
 

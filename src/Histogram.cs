@@ -37,6 +37,10 @@ namespace JalveNix
 				{
 					components.Dispose();
 				}
+				if (bmpOffscreen != null)
+				{
+					bmpOffscreen.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}
@@ -68,6 +72,10 @@ namespace JalveNix
 				// redraw below.
 				lastBatchUpdated = 0;
 				lastColumn = -1;
+				if (bmpOffscreen != null)
+				{
+					bmpOffscreen.Dispose();
+				}
 				bmpOffscreen = new Bitmap(ClientSize.Width,ClientSize.Height);
 			}
 			else
@@ -82,12 +90,16 @@ namespace JalveNix
 			}
 			lastColumn = ClassBatch.ActiveColumn;
 			lastBatchUpdated = ClassBatch.ActiveBatch.LastModified;
-			histogramDraw.Draw(Graphics.FromImage(bmpOffscreen),ClientRectangle);
+			using (Graphics gOff = Graphics.FromImage(bmpOffscreen))
+			{
+				histogramDraw.Draw(gOff,ClientRectangle);
+			}
 		}
 		
 		protected override void OnResize(EventArgs e)
 		{
 			// This only repaints; the bitmap keeps its old size until the next UpdateGraph call.
+			base.OnResize(e);
 			this.Refresh();
 		}
 		private void OnPaint(object sender, PaintEventArgs e)
@@ -99,7 +111,8 @@ namespace JalveNix
 			else
 			{
 				string text = "Please Wait...";
-				e.Graphics.DrawString(text,Font,new SolidBrush(Color.Black),(ClientRectangle.Width/2)-(e.Graphics.MeasureString(text,Font).Width/2),(ClientRectangle.Height/2)-(e.Graphics.MeasureString(text,Font).Height/2));
+				using (SolidBrush blackBrush = new SolidBrush(Color.Black))
+					e.Graphics.DrawString(text,Font,blackBrush,(ClientRectangle.Width/2)-(e.Graphics.MeasureString(text,Font).Width/2),(ClientRectangle.Height/2)-(e.Graphics.MeasureString(text,Font).Height/2));
 			}
 			// draw border
 			Rectangle rect = ClientRectangle;
@@ -107,7 +120,8 @@ namespace JalveNix
 			// one keeps the right and bottom edges inside the client area.
 			rect.Width -= 1;
 			rect.Height -= 1;
-			e.Graphics.DrawRectangle(new Pen(Color.Black),rect);
+			using (Pen blackPen = new Pen(Color.Black))
+				e.Graphics.DrawRectangle(blackPen,rect);
 		}
 	}
 }

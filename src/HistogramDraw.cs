@@ -108,7 +108,8 @@ namespace JalveNix
 		public void Draw(Graphics gxOff, Rectangle clientRectangle)
 		{
 			// white background
-			gxOff.FillRectangle(new SolidBrush(Color.White), clientRectangle);
+			using (SolidBrush whiteBrush = new SolidBrush(Color.White))
+				gxOff.FillRectangle(whiteBrush, clientRectangle);
 			// With no valid readings only the white background is drawn.
 			if (ClassBatch.ActiveBatch.ValidReadingCount == 0)
 			{
@@ -166,6 +167,11 @@ namespace JalveNix
 			// The lower edge sits one step below the rounded minimum, so the lowest reading is not
 			// on the axis.
 			m_minYValue = Math.Round(m_minYValue / stepsY) * stepsY - stepsY;
+			// A minimum rounded down by almost half a step can leave the top edge at or under the
+			// maximum, whose reading would then fall in the slot that is not drawn; one more bin
+			// covers it.
+			if (m_minYValue + bins * stepsY <= m_maxYValue)
+				bins++;
 			m_maxYValue = m_minYValue + bins * stepsY;
 			range = m_maxYValue-m_minYValue;
 			int[] yh = new int[bins+1];

@@ -90,10 +90,13 @@ namespace JalveNix
 
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
-            // The offscreen bitmap is sized from ClientSize at the first paint and reused after
-            // that. The whole frame is composed there and then copied to the screen in one call.
-            if (m_bmpOffscreen == null)
+            // The offscreen bitmap is sized from ClientSize at the first paint and after each
+            // resize, and reused in between. The whole frame is composed there and then copied to
+            // the screen in one call.
+            if (m_bmpOffscreen == null || m_bmpOffscreen.Size != ClientSize)
             {
+                if (m_bmpOffscreen != null)
+                    m_bmpOffscreen.Dispose();
                 m_bmpOffscreen = new Bitmap(ClientSize.Width, ClientSize.Height);
             }
             Graphics g = Graphics.FromImage(m_bmpOffscreen);
@@ -118,6 +121,7 @@ namespace JalveNix
             }
             
             g.FillRectangle(bk, ClientRectangle);
+            bk.Dispose();
 
             Image curImage;
 
@@ -176,6 +180,7 @@ namespace JalveNix
                 g.DrawImage(curImage, rect, 0, 0, curImage.Width,
                             curImage.Height, GraphicsUnit.Pixel,
                             imgAttr);
+                imgAttr.Dispose();
             }
 
 
@@ -186,11 +191,13 @@ namespace JalveNix
                 rect.Width -= 1;
                 rect.Height -= 1;
 
-                    g.DrawRectangle(new Pen(Color.Black), rect);
+                    using (Pen blackPen = new Pen(Color.Black))
+                        g.DrawRectangle(blackPen, rect);
         
             }
 
             e.Graphics.DrawImage(m_bmpOffscreen, 0, 0);
+            g.Dispose();
 
             base.OnPaint(e);
         }
@@ -225,8 +232,8 @@ namespace JalveNix
         private Color BackgroundImageColor(Image image)
         {
             // The image is copied into a Bitmap because Image has no GetPixel.
-            Bitmap bm = new Bitmap(image);
-            return bm.GetPixel(0, 0);
+            using (Bitmap bm = new Bitmap(image))
+                return bm.GetPixel(0, 0);
         }
     }
 }

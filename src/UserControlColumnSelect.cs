@@ -38,6 +38,7 @@ namespace JalveNix
                 {
                     components.Dispose();
                 }
+                flashTimer.Dispose();
             }
             base.Dispose( disposing );
         }

@@ -133,6 +133,25 @@ namespace JalveNix.Tests
         }
 
         [Fact]
+        public void TheGraphAndHistogramScalesReachAboveTheHighestReading()
+        {
+            // 11.9 um lies just under half an 8 um step above a step, and the range of 39.2 um is
+            // just under five steps.
+            WriteBatch("Batch 1", ClassBatch.BatchTypes.Thickness, 0.0119, 0.0511);
+            StartProgram();
+            Open("Batch 1");
+            ClassAnalysis.Instance.OpenAnalysis(ClassAnalysis.AnalysisType.Individuals);
+            Graph graph = Ui.Get<Graph>(Activated(), "graphIndividuals");
+            Assert.True(Drawn(graph));
+            Assert.True(Ui.Get<double>(Ui.Get<GraphDraw>(graph, "graphDraw"), "m_maxYValue") >= 51.1);
+
+            ClassAnalysis.Instance.OpenAnalysis(ClassAnalysis.AnalysisType.Histogram);
+            Histogram histogram = Ui.Get<Histogram>(Activated(), "graphHistogram");
+            Assert.True(Drawn(histogram));
+            Assert.True(Ui.Get<double>(Ui.Get<HistogramDraw>(histogram, "histogramDraw"), "m_maxYValue") > 51.1);
+        }
+
+        [Fact]
         public void AClimateBatchOpensWithSevenColumnsAndTheLoggingView()
         {
             WriteBatch("Air", ClassBatch.BatchTypes.Climate, 50, 60);
