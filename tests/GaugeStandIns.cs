@@ -8,26 +8,30 @@ namespace JalveNix.Tests
 {
     /// <summary>
     /// The gauge stand-ins (stubs/gauge) on loopback ports, and the Bluetooth devices that lead
-    /// to them: a thickness and a climate gauge with PIN 1234, and a thickness gauge whose port
-    /// nobody listens on.
+    /// to them: a thickness and a climate gauge with PIN 1234, a thickness gauge whose port
+    /// nobody listens on, and a device whose port a test plays itself.
     /// </summary>
     static class GaugeStandIns
     {
         public const string Address456 = "00A0F0000456";
         public const string Address319 = "00A0F0000319";
         public const string AddressGone = "00A0F0000999";
+        public const string AddressPlayed = "00A0F0000777";
+        public static readonly int PortPlayed;
         public static readonly Process Gauge456;
         public static readonly Process Gauge319;
 
         static GaugeStandIns()
         {
-            int[] ports = FreePorts(3);
+            int[] ports = FreePorts(4);
             int port456 = ports[0], port319 = ports[1], portGone = ports[2];
+            PortPlayed = ports[3];
             Environment.SetEnvironmentVariable("JALVENIX_BT_DEVICES",
                 "Galtadex 456 Test," + Address456 + ",1234," + port456 +
                 ";Galtadex 319 Test," + Address319 + ",1234," + port319 +
                 ";Galtadex 456 Gone," + AddressGone + ",1234," + portGone +
-                ";Phone,001122334455,0000," + portGone);
+                ";Phone,001122334455,0000," + portGone +
+                ";Played," + AddressPlayed + ",1234," + PortPlayed);
             Gauge456 = Start("456", port456, "gauge456.txt");
             Gauge319 = Start("319", port319, "gauge319.txt");
             AppDomain.CurrentDomain.DomainUnload += delegate { Stop(); };

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using JalveNix.BlueTooth;
 using Xunit;
@@ -218,6 +221,8 @@ namespace JalveNix.Tests
             try
             {
                 ClassGauge456Interface gauge = new ClassGauge456Interface();
+                gauge.OpenTrace(Path.Combine(Ui.NewFolder(), "trace.txt"));
+                gauge.CloseTrace();
                 string[] typed = { "25.4 um M", "0.05 mm S", "2 mil", "1 thou", "0.01 inch", "3 feet" };
                 double[] mm = { 0.0254, 0.05, 0.0508, 0.0254, 0.254, 0 };
                 bool[] ok = { true, true, true, true, true, false };
@@ -239,6 +244,44 @@ namespace JalveNix.Tests
             finally
             {
                 link.Close();
+            }
+        }
+
+        [Fact]
+        public void AClimateGaugeThatAcknowledgesTheFirstBatchPollIsPolledAgainWithTheTraceClosed()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, GaugeStandIns.PortPlayed);
+            listener.Start();
+            Thread gauge = new Thread(delegate()
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream s = client.GetStream();
+                    s.ReadByte();
+                    s.WriteByte(0x06);
+                    s.ReadByte();
+                    byte[] model = Encoding.ASCII.GetBytes("\u0001E319\u001c1.00\u0017");
+                    s.Write(model, 0, model.Length);
+                    s.ReadByte();
+                }
+            });
+            gauge.Start();
+            ClassBlueToothBase link = ClassBlueToothSelect.Instance;
+            link.SetAddress(ClassBlueToothBase.StringBTtoByteBT(GaugeStandIns.AddressPlayed));
+            Assert.True(link.Bond("1234"));
+            Assert.True(link.Open());
+            try
+            {
+                ClassGauge319Interface climate = new ClassGauge319Interface();
+                climate.OpenTrace(Path.Combine(Ui.NewFolder(), "trace.txt"));
+                climate.CloseTrace();
+                climate.SwitchToBatchMode();
+            }
+            finally
+            {
+                link.Close();
+                gauge.Join(5000);
+                listener.Stop();
             }
         }
     }
