@@ -85,8 +85,7 @@ namespace JalveNix
     [ComImport, Guid("327ABDA9-072B-11D3-9D7B-0000F81EF32E"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IImage
     {
-        /// <summary>The image's size in hundredths of a millimetre.</summary>
-        uint GetPhysicalDimension(out Size size);
+        uint GetPhysicalDimension(IntPtr size);
         /// <summary>Among others, the image's size in pixels.</summary>
         uint GetImageInfo(out ImageInfo imageInfo);
         uint SetImageFlags(uint flags);

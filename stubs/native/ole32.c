@@ -1,8 +1,9 @@
 /* Stand-in for the Windows CE imaging library as COM hands it out: CoCreateInstance (which
    Mono looks for in ole32) answers the ImagingFactory class with a factory whose images are
    decoded and scaled by libgdiplus. Only what the program calls does work: CreateImageFromFile,
-   IImage.GetImageInfo (the size in pixels and the resolution), CreateBitmapFromImage, and IBitmapImage.LockBits / UnlockBits. Windows CE's backslashes in
-   file names are read as this host's slashes. */
+   IImage.GetImageInfo (the size in pixels and the resolution), CreateBitmapFromImage, and
+   IBitmapImage.LockBits / UnlockBits. Windows CE's backslashes in file names are read as this
+   host's slashes. */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
