@@ -36,7 +36,7 @@ namespace JalveNix
         const byte NAK = 0x15;//Not acknowledge
         const byte EOP = 0x17;//End of packet
         const byte EOT = 0x14;//End of transmission
-        const byte MDLM = 0x1C;//Modem data length multiplier
+        const byte MDLM = 0x1C;//Field delimiter
         const byte EOS = 0x10;//End of send
         const byte EOC = 0x1B;//End of command
         const byte NA = 0x07;//Not applicable
@@ -152,11 +152,11 @@ namespace JalveNix
 
         public bool WaitForData(int waitFor)
         {
-            int func = System.Environment.TickCount;
+            int timeoutStart = System.Environment.TickCount;
 
             // Polls every 5 ms and returns true as soon as any byte is waiting. It returns false
             // after waitFor ms.
-            while ((System.Environment.TickCount - func) < waitFor)
+            while ((System.Environment.TickCount - timeoutStart) < waitFor)
             {
                 Thread.Sleep(5);
 
@@ -287,7 +287,7 @@ namespace JalveNix
 
             ReadPacket(out packet);
 
-            value = new double[7];
+            value = new double[BATCH_COLUMNS];
 
             // The data needs at least 28 characters of seven 4-character readings. Fields 1 and 2
             // are read from offsets 8 and 4, so they swap places in the same way as in
@@ -401,14 +401,14 @@ namespace JalveNix
             for (int i = 0; i < args.Length; i++)
             {
                 if (msg != "")
-                    msg += (char)0x1C;
+                    msg += (char)MDLM;
 
                 msg += args[i];
             }
 
-            // The frame is SOH, then the fields joined by the 0x1C separator, then EOP. For
+            // The frame is SOH, then the fields joined by the MDLM separator, then EOP. For
             // example, SendPacket("C", "5") sends [01]C[1C]5[17].
-            msg = (char)0x01 + msg + (char)0x17;
+            msg = (char)SOH + msg + (char)EOP;
 
             this.SendString(msg);
         }
@@ -518,7 +518,7 @@ namespace JalveNix
             // The seconds become a fractional day count offset by Mk3DateDelta, read as an OLE
             // Automation date. For example, 90000 seconds is 1.0417 days, giving 36528.0417, whose
             // fraction is a time of day of 01:00.
-            double value = mk3DateTime / (double)SecsPerDay + (double)Mk3DateDelta;
+            double value = mk3DateTime / (double)SecsPerDay + Mk3DateDelta;
 
             return DateTime.FromOADate(value);
         }
@@ -541,7 +541,7 @@ namespace JalveNix
         {
             bool rowIsValid = true;
 
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < BATCH_COLUMNS; i++)
             {
                 if (!GetReadingIsValid(reading.Substring(10 + (i * 4), 4)))
                 {
@@ -585,7 +585,7 @@ namespace JalveNix
             // -1000, which gives -10.00.
             short readingShort = BitConverter.ToInt16(readingOut, 0);
 
-            return ((double)readingShort / ReadingScaler);
+            return (readingShort / ReadingScaler);
         }
 
         // Summary:
@@ -606,9 +606,7 @@ namespace JalveNix
 
             // The eight hex characters hold the four bytes of a single-precision float in the
             // device's byte order.
-            float readingShort = BitConverter.ToSingle(readingOut, 0);
-
-            return readingShort;
+            return BitConverter.ToSingle(readingOut, 0);
         }
 
         // Summary:
@@ -625,7 +623,7 @@ namespace JalveNix
         {
             ClassGauge319Interface.PacketStruct packet;
 
-            double[] readingValues = new double[7];
+            double[] readingValues = new double[BATCH_COLUMNS];
             DateTime readingTime;
             byte[] sampleModifier = new byte[2];
             bool hasInvalidData;
@@ -643,9 +641,9 @@ namespace JalveNix
 
                 // The appended separator lets the loop also collect the last row, which has no
                 // separator after it.
-                packet.Data += (char)0x1C;
+                packet.Data += (char)MDLM;
 
-                while ((nextFind = packet.Data.IndexOf((char)0x1C, findStart)) != -1)
+                while ((nextFind = packet.Data.IndexOf((char)MDLM, findStart)) != -1)
                 {
                     readings.Add(packet.Data.Substring(findStart, nextFind - findStart));
                     findStart = nextFind + 1;
@@ -745,9 +743,9 @@ namespace JalveNix
             int findParts;
             int lastFind = 0;
 
-            packet += (char)0x1C;
+            packet += (char)MDLM;
 
-            while ((findParts = packet.IndexOf((char)0x1C, lastFind)) != -1)
+            while ((findParts = packet.IndexOf((char)MDLM, lastFind)) != -1)
             {
                 if (count == index)
                     return lastFind;
@@ -769,9 +767,9 @@ namespace JalveNix
             int findParts;
             int lastFind = 0;
 
-            packet += (char)0x1C;
+            packet += (char)MDLM;
 
-            while ((findParts = packet.IndexOf((char)0x1C, lastFind)) != -1)
+            while ((findParts = packet.IndexOf((char)MDLM, lastFind)) != -1)
             {
                 if (count == index)
                     return packet.Substring(lastFind, findParts - lastFind);
@@ -793,9 +791,9 @@ namespace JalveNix
             int findParts;
             int lastFind = 0;
 
-            packet += (char)0x1C;
+            packet += (char)MDLM;
 
-            while ((findParts = packet.IndexOf((char)0x1C, lastFind)) != -1)
+            while ((findParts = packet.IndexOf((char)MDLM, lastFind)) != -1)
             {
                 lastFind = findParts + 1;
                 count++;

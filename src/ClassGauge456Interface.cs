@@ -99,10 +99,10 @@ namespace JalveNix
 		//#################################
 		public bool WaitForData(int waitFor)
 		{
-			int timeout = Environment.TickCount;
+			int timeoutStart = Environment.TickCount;
 			// Subtracting TickCount values keeps the elapsed time correct even when the counter
 			// wraps.
-			while (Environment.TickCount - timeout < waitFor)
+			while (Environment.TickCount - timeoutStart < waitFor)
 			{
 				Thread.Sleep(5);
 				if (DataAvailable > 0)
@@ -159,8 +159,8 @@ namespace JalveNix
 		{
 			string result = "";
 			byte readByte;
-			int timeout = Environment.TickCount;
-			while (Environment.TickCount - timeout < READ_TIMEOUT)
+			int timeoutStart = Environment.TickCount;
+			while (Environment.TickCount - timeoutStart < READ_TIMEOUT)
 			{
 				if (DataAvailable > 0)
 				{
@@ -262,19 +262,19 @@ namespace JalveNix
 		private void ReadPacket(out PacketStruct result)
 		{
 			//  Complete, Ack, Nak and Na are all one-byte packets.
-			int timeout = Environment.TickCount;
-			int packetTimeout = Environment.TickCount;
+			int timeoutStart = Environment.TickCount;
+			int timeSinceLastChar = Environment.TickCount;
 			bool sizeCheckValid = false;
 			packetData.Clear();
 			result.Data = "";
 			result.Type = PacketType.Na;
 
-			while ((Environment.TickCount - timeout < READ_TIMEOUT) && ((Environment.TickCount - packetTimeout) < POLL_TIMEOUT))
+			while ((Environment.TickCount - timeoutStart < READ_TIMEOUT) && ((Environment.TickCount - timeSinceLastChar) < POLL_TIMEOUT))
 			{
 				if (DataAvailable > 0)
 				{
 					// Any received byte resets the idle gap timer.
-					packetTimeout = Environment.TickCount;
+					timeSinceLastChar = Environment.TickCount;
 					byte inByte = ReadByte();
 
 					//  Convert comflags into a packet object...
@@ -431,10 +431,10 @@ namespace JalveNix
 
 		public void SwitchToBatchMode(GaugeItem.GaugeTypes gaugeType)
 		{
-			int timeout = Environment.TickCount;
+			int timeoutStart = Environment.TickCount;
 			// Keeps sending '*' until a packet whose first field starts with the expected model
 			// code arrives, or until POLL_TIMEOUT runs out.
-			while (Environment.TickCount - timeout < POLL_TIMEOUT)
+			while (Environment.TickCount - timeoutStart < POLL_TIMEOUT)
 			{
 				SendChar('*');
 				if (WaitForData(100))
@@ -528,7 +528,7 @@ namespace JalveNix
 
 		private bool IsDateTime(string reading)
 		{
-			if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == (byte)BC_DATE))
+			if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == BC_DATE))
 			{
 				return true;
 			}
@@ -546,19 +546,19 @@ namespace JalveNix
 
 		private ExtendedReadingType GetExtendedReadingType(string reading)
 		{
-			if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == (byte)BC_CAL0))
+			if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == BC_CAL0))
 			{
 				return ExtendedReadingType.RecalibrateSide0;
 			}
-			else if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == (byte)BC_CAL1))
+			else if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == BC_CAL1))
 			{
 				return ExtendedReadingType.RecalibrateSide1;
 			}
-			else if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == (byte)BC_SN_A))
+			else if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == BC_SN_A))
 			{
 				return ExtendedReadingType.ProbeSerialPart0;
 			}
-			else if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == (byte)BC_SN_B))
+			else if ((reading.Length == 10) && (Convert.ToByte(reading.Substring(0, 2), 16) == BC_SN_B))
 			{
 				return ExtendedReadingType.ProbeSerialPart1;
 			}
@@ -595,20 +595,20 @@ namespace JalveNix
 		/// </summary>
 		private DateTime DecodeHexDate(uint dateWord)
 		{
-			uint year = (uint)((dateWord & YEAR_TENS_MASK) >> 28) * 10;
-			year += (uint)((dateWord & YEAR_UNITS_MASK) >> 24);
+			uint year = ((dateWord & YEAR_TENS_MASK) >> 28) * 10;
+			year += ((dateWord & YEAR_UNITS_MASK) >> 24);
 
-			uint month = (uint)((dateWord & MONTH_TENS_MASK) >> 23) * 10;
-			month += (uint)((dateWord & MONTH_UNITS_MASK) >> 19);
+			uint month = ((dateWord & MONTH_TENS_MASK) >> 23) * 10;
+			month += ((dateWord & MONTH_UNITS_MASK) >> 19);
 
-			uint day = (uint)((dateWord & DAYS_TENS_MASK) >> 17) * 10;
-			day += (uint)((dateWord & DAYS_UNITS_MASK) >> 13);
+			uint day = ((dateWord & DAYS_TENS_MASK) >> 17) * 10;
+			day += ((dateWord & DAYS_UNITS_MASK) >> 13);
 
-			uint hour = (uint)((dateWord & HOURS_TENS_MASK) >> 11) * 10;
-			hour += (uint)((dateWord & HOURS_UNITS_MASK) >> 7);
+			uint hour = ((dateWord & HOURS_TENS_MASK) >> 11) * 10;
+			hour += ((dateWord & HOURS_UNITS_MASK) >> 7);
 
-			uint min = (uint)((dateWord & MINS_TENS_MASK) >> 4) * 10;
-			min += (uint)((dateWord & MINS_UNITS_MASK));
+			uint min = ((dateWord & MINS_TENS_MASK) >> 4) * 10;
+			min += (dateWord & MINS_UNITS_MASK);
 
 			if (year < 50)
 			{
@@ -762,11 +762,11 @@ namespace JalveNix
 
 		public void FlushReadBuffer()
 		{
-			int timeout = Environment.TickCount;
+			int timeoutStart = Environment.TickCount;
 			byte[] buffer = new byte[256];
 			// Keeps draining for the whole FLUSH_TIMEOUT even after the input runs dry, so it
 			// always takes at least about 3 seconds.
-			while (Environment.TickCount - timeout < FLUSH_TIMEOUT)
+			while (Environment.TickCount - timeoutStart < FLUSH_TIMEOUT)
 			{
 				if (DataAvailable > 0)
 				{

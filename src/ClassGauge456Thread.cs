@@ -90,7 +90,7 @@ namespace JalveNix
         /// </summary>
         private void DoReadingLoop()
         {
-            double[] values = new double[7];
+            double[] values = new double[ClassReading.MaxColumns];
             string buffer;
             if (gaugeInterface.WaitForData(50))
             {
