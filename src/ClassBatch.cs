@@ -156,7 +156,7 @@ namespace JalveNix
                     // This is the total record count written by SaveToFile; it is read only to
                     // advance the stream, and the next field, the valid reading count, is what
                     // gets reported.
-                    int i = br.ReadInt32();
+                    br.ReadInt32();
                     // ReadingCount here is the count of non-cancelled readings, not the number of
                     // records in the file.
                     batchHeader.ReadingCount = br.ReadInt32();
@@ -175,57 +175,57 @@ namespace JalveNix
         public static double ConvertTo(BatchUnits fromUnits, BatchUnits toUnits, Double value)
         {
             // Stays 0 for a unit not listed, so an unknown source unit converts as zero.
-            double iIntermediate = 0;
+            double intermediate = 0;
             switch (fromUnits)
             {
                 case BatchUnits.MM:
-                    iIntermediate = value;
+                    intermediate = value;
                     break;
                 case BatchUnits.Microns:
-                    iIntermediate = value / 1000.0;
+                    intermediate = value / 1000.0;
                     break;
                 // Mils and Thou are the same unit (0.001 inch = 0.0254 mm) and are converted
                 // identically.
                 case BatchUnits.Mils:
-                    iIntermediate = value * 0.0254;
+                    intermediate = value * 0.0254;
                     break;
                 case BatchUnits.Thou:
-                    iIntermediate = value * 0.0254;
+                    intermediate = value * 0.0254;
                     break;
                 case BatchUnits.Inches:
-                    iIntermediate = value * 25.4;
+                    intermediate = value * 25.4;
                     break;
                 case BatchUnits.Celsius:
-                    iIntermediate = value;
+                    intermediate = value;
                     break;
                 case BatchUnits.Fahrenheit:
                     // Subtracts the 32-degree offset, so this converts absolute temperatures: 212
                     // F gives 100 C.
-                    iIntermediate = (5.0 / 9.0) * (value - 32.0);
+                    intermediate = (5.0 / 9.0) * (value - 32.0);
                     break;
                 case BatchUnits.Value:
-                    iIntermediate = value;
+                    intermediate = value;
                     break;
             }
 
             switch (toUnits)
             {
                 case BatchUnits.MM:
-                    return iIntermediate;
+                    return intermediate;
                 case BatchUnits.Microns:
-                    return iIntermediate * 1000.0;
+                    return intermediate * 1000.0;
                 case BatchUnits.Mils:
-                    return iIntermediate / 0.0254;
+                    return intermediate / 0.0254;
                 case BatchUnits.Thou:
-                    return iIntermediate / 0.0254;
+                    return intermediate / 0.0254;
                 case BatchUnits.Inches:
-                    return iIntermediate / 25.4;
+                    return intermediate / 25.4;
                 case BatchUnits.Celsius:
-                    return iIntermediate;
+                    return intermediate;
                 case BatchUnits.Fahrenheit:
-                    return (iIntermediate / (5.0 / 9.0)) + 32;
+                    return (intermediate / (5.0 / 9.0)) + 32;
                 case BatchUnits.Value:
-                    return iIntermediate;
+                    return intermediate;
             }
             // Reached only for a target unit not listed above.
             return 0.0;
@@ -237,53 +237,53 @@ namespace JalveNix
         /// </summary>
         public static double ConvertToNoOffset(BatchUnits fromUnits, BatchUnits toUnits, Double value)
         {
-            double iIntermediate = 0;
+            double intermediate = 0;
             switch (fromUnits)
             {
                 case BatchUnits.MM:
-                    iIntermediate = value;
+                    intermediate = value;
                     break;
                 case BatchUnits.Microns:
-                    iIntermediate = value / 1000.0;
+                    intermediate = value / 1000.0;
                     break;
                 case BatchUnits.Mils:
-                    iIntermediate = value * 0.0254;
+                    intermediate = value * 0.0254;
                     break;
                 case BatchUnits.Thou:
-                    iIntermediate = value * 0.0254;
+                    intermediate = value * 0.0254;
                     break;
                 case BatchUnits.Inches:
-                    iIntermediate = value * 25.4;
+                    intermediate = value * 25.4;
                     break;
                 case BatchUnits.Celsius:
-                    iIntermediate = value;
+                    intermediate = value;
                     break;
                 case BatchUnits.Fahrenheit:
-                    iIntermediate = (5.0 / 9.0) * value;
+                    intermediate = (5.0 / 9.0) * value;
                     break;
                 case BatchUnits.Value:
-                    iIntermediate = value;
+                    intermediate = value;
                     break;
             }
 
             switch (toUnits)
             {
                 case BatchUnits.MM:
-                    return iIntermediate;
+                    return intermediate;
                 case BatchUnits.Microns:
-                    return iIntermediate * 1000.0;
+                    return intermediate * 1000.0;
                 case BatchUnits.Mils:
-                    return iIntermediate / 0.0254;
+                    return intermediate / 0.0254;
                 case BatchUnits.Thou:
-                    return iIntermediate / 0.0254;
+                    return intermediate / 0.0254;
                 case BatchUnits.Inches:
-                    return iIntermediate / 25.4;
+                    return intermediate / 25.4;
                 case BatchUnits.Celsius:
-                    return iIntermediate;
+                    return intermediate;
                 case BatchUnits.Fahrenheit:
-                    return iIntermediate / (5.0 / 9.0);
+                    return intermediate / (5.0 / 9.0);
                 case BatchUnits.Value:
-                    return iIntermediate;
+                    return intermediate;
             }
             return 0.0;
         }
@@ -463,10 +463,10 @@ namespace JalveNix
             // seven.
             aList = new List<ClassReading>();
             readingColumn = new List<ClassReadingColumn>();
-            warnings = new bool[7];
+            warnings = new bool[ClassReading.MaxColumns];
             interval = 1;
             intervalType = IntervalTypes.itSeconds;
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < ClassReading.MaxColumns; i++)
                 readingColumn.Add(new ClassReadingColumn());
         }
         public void  SetWarnings(int index, bool value)
@@ -703,7 +703,7 @@ namespace JalveNix
         /// </summary>
         public void ColumnRecalculateStats()
         {
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < ClassReading.MaxColumns; i++)
                 readingColumn[i].NeedsRecalculate = true;
         }
         /// <summary>
@@ -752,7 +752,7 @@ namespace JalveNix
         /// </summary>
         public double ToBatchResolution(int col, double value)
         {
-            return (double)(Math.Round(value / GetColumnReadingResolution(col)))*GetColumnReadingResolution(col);
+            return Math.Round(value / GetColumnReadingResolution(col))*GetColumnReadingResolution(col);
         }
         /// <summary>
         /// Parses with the current culture, so the decimal separator follows the device settings;
@@ -936,7 +936,7 @@ namespace JalveNix
         {
             // Column limits, offsets and stats are reset, but batchType, fileName,
             // countedAverageCount and warnings are kept.
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < ClassReading.MaxColumns; i++)
                 readingColumn[i].Clear();
             calibrationMethod = CalibrationMethods.None;
             measureType = MeasureTypes.Normal;
@@ -998,7 +998,7 @@ namespace JalveNix
                 bw.Write((int)batchType);
                 bw.Write((int)intervalType);
                 bw.Write(interval);
-                for (int i = 0; i < 7; i++)
+                for (int i = 0; i < ClassReading.MaxColumns; i++)
                 {
                     bw.Write(readingColumn[i].LowLimit);
                     bw.Write(readingColumn[i].HighLimit);
@@ -1009,12 +1009,12 @@ namespace JalveNix
                 // Strings are padded with spaces and cut to a fixed width (2, 2, 16, 8 and 20
                 // bytes), so the record layout never shifts. Characters outside ASCII become "?".
                 // A null string throws here.
-                bw.Write(Encoding.ASCII.GetBytes(sideName[0].PadRight(2, (char)32).Substring(0, 2)), 0, 2);
-                bw.Write(Encoding.ASCII.GetBytes(sideName[1].PadRight(2, (char)32).Substring(0, 2)), 0, 2);
+                bw.Write(Encoding.ASCII.GetBytes(sideName[0].PadRight(2, ' ').Substring(0, 2)), 0, 2);
+                bw.Write(Encoding.ASCII.GetBytes(sideName[1].PadRight(2, ' ').Substring(0, 2)), 0, 2);
                 bw.Write((int)calibrationMethod);
                 bw.Write((int)measureType);
-                bw.Write(Encoding.ASCII.GetBytes(probeSerial.PadRight(16, (char)32).Substring(0, 16)), 0, 16);
-                bw.Write(Encoding.ASCII.GetBytes(probeType.PadRight(8, (char)32).Substring(0, 8)), 0, 8);
+                bw.Write(Encoding.ASCII.GetBytes(probeSerial.PadRight(16, ' ').Substring(0, 16)), 0, 16);
+                bw.Write(Encoding.ASCII.GetBytes(probeType.PadRight(8, ' ').Substring(0, 8)), 0, 8);
                 bw.Write(countedAverageCount);
 
                 foreach (ClassReading aReading in aList)
@@ -1026,7 +1026,7 @@ namespace JalveNix
                     if (aReading.ReadingType == ClassReading.ReadingTypes.Value)
                     {
                         bw.Write(aReading.Timestamp.Ticks);
-                        for (int i = 0; i < 7; i++)
+                        for (int i = 0; i < ClassReading.MaxColumns; i++)
                             bw.Write(aReading.Value[i]);
                         bw.Write(aReading.Cancelled);
                         // Writes exactly 2 bytes, so Side must have at least 2 bytes.
@@ -1035,7 +1035,7 @@ namespace JalveNix
                     else
                     {
                         bw.Write(aReading.Timestamp.Ticks);
-                        bw.Write(Encoding.ASCII.GetBytes(aReading.TimestampInfo.PadRight(20, (char)32).Substring(0, 20)), 0, 20);
+                        bw.Write(Encoding.ASCII.GetBytes(aReading.TimestampInfo.PadRight(20, ' ').Substring(0, 20)), 0, 20);
                     }
                 }
                 bw.Close();
@@ -1135,11 +1135,11 @@ namespace JalveNix
                                     // Only non-cancelled readings show their 1-based number.
                                     // Cancelled ones leave the number column blank and get a
                                     // trailing "*".
-                                    sw.WriteLine((aReading.Index + 1).ToString().PadLeft(20, (char)32) + (Encoding.ASCII.GetString(aReading.Side, 0, aReading.Side.Length)).Trim(new char[] { '\0' }).PadLeft(3, (char)32) + valString.PadLeft(10, (char)32));
+                                    sw.WriteLine((aReading.Index + 1).ToString().PadLeft(20, ' ') + (Encoding.ASCII.GetString(aReading.Side, 0, aReading.Side.Length)).Trim(new char[] { '\0' }).PadLeft(3, ' ') + valString.PadLeft(10, ' '));
                                 }
                                 else
                                 {
-                                    sw.WriteLine("".PadLeft(20, (char)32) + (Encoding.ASCII.GetString(aReading.Side, 0, aReading.Side.Length)).Trim(new char[] { '\0' }).PadLeft(3, (char)32) + valString.PadLeft(10, (char)32) + '*');
+                                    sw.WriteLine("".PadLeft(20, ' ') + (Encoding.ASCII.GetString(aReading.Side, 0, aReading.Side.Length)).Trim(new char[] { '\0' }).PadLeft(3, ' ') + valString.PadLeft(10, ' ') + '*');
                                 }
                             }
                             else
@@ -1148,11 +1148,11 @@ namespace JalveNix
                                 {
                                     // Climate rows are identified by their timestamp instead of an
                                     // index, written as yyyy/MM/dd HH:mm:ss.
-                                    sw.WriteLine( aReading.Timestamp.Year.ToString("0000") + '/' + aReading.Timestamp.Month.ToString("00") + '/' + aReading.Timestamp.Day.ToString("00") + ' ' + aReading.Timestamp.Hour.ToString("00") + ':' + aReading.Timestamp.Minute.ToString("00") + ':' + aReading.Timestamp.Second.ToString("00") + ' ' + valString.PadLeft(10, (char)32));
+                                    sw.WriteLine( aReading.Timestamp.Year.ToString("0000") + '/' + aReading.Timestamp.Month.ToString("00") + '/' + aReading.Timestamp.Day.ToString("00") + ' ' + aReading.Timestamp.Hour.ToString("00") + ':' + aReading.Timestamp.Minute.ToString("00") + ':' + aReading.Timestamp.Second.ToString("00") + ' ' + valString.PadLeft(10, ' '));
                                 }
                                 else
                                 {
-                                    sw.WriteLine(aReading.Timestamp.Year.ToString("0000") + '/' + aReading.Timestamp.Month.ToString("00") + '/' + aReading.Timestamp.Day.ToString("00") + ' ' + aReading.Timestamp.Hour.ToString("00") + ':' + aReading.Timestamp.Minute.ToString("00") + ':' + aReading.Timestamp.Second.ToString("00") + ' ' + valString.PadLeft(10, (char)32) + '*');
+                                    sw.WriteLine(aReading.Timestamp.Year.ToString("0000") + '/' + aReading.Timestamp.Month.ToString("00") + '/' + aReading.Timestamp.Day.ToString("00") + ' ' + aReading.Timestamp.Hour.ToString("00") + ':' + aReading.Timestamp.Minute.ToString("00") + ':' + aReading.Timestamp.Second.ToString("00") + ' ' + valString.PadLeft(10, ' ') + '*');
                                 }
                             }
                         }
@@ -1184,20 +1184,20 @@ namespace JalveNix
                     if (br.ReadByte() != 77)
                         return;
                     int readingCount;
-                    int embVersion;
+                    int version;
                     if (br.ReadByte() != 51)
                         return;
-                    embVersion = br.ReadInt16();
+                    version = br.ReadInt16();
                     // Files newer than version 3 are refused; older versions are read with the
                     // same layout.
-                    if (embVersion > 3)
+                    if (version > embVersion)
                         return;
                     readingCount = br.ReadInt32();
                     int validCount = br.ReadInt32();
                     batchType = (BatchTypes)br.ReadInt32();
                     intervalType = (IntervalTypes)br.ReadInt32();
                     interval = br.ReadInt32();
-                    for (int i = 0; i < 7; i++)
+                    for (int i = 0; i < ClassReading.MaxColumns; i++)
                     {
                         readingColumn[i].LowLimit = br.ReadDouble();
                         readingColumn[i].HighLimit = br.ReadDouble();
@@ -1221,9 +1221,9 @@ namespace JalveNix
                     {
                         if (br.ReadInt32() == 0)
                         {
-                            double[] tmpValue = new double[7];
+                            double[] tmpValue = new double[ClassReading.MaxColumns];
                             long tmpStamp = br.ReadInt64();
-                            for (int v = 0; v < 7; v++)
+                            for (int v = 0; v < ClassReading.MaxColumns; v++)
                                 tmpValue[v] = br.ReadDouble();
                             // Arguments are evaluated left to right, so the Cancelled flag is read
                             // before the 2 side bytes, matching the write order.
@@ -1268,7 +1268,7 @@ namespace JalveNix
         }
         public void ClearWarnings()
         {
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < ClassReading.MaxColumns; i++)
                 warnings[i] = false;
 
         }
