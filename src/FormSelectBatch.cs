@@ -93,7 +93,7 @@ namespace JalveNix
         /// </summary>
         private void SetupGaugeComms()
         {
-            byte[] address = new byte[6];
+            byte[] address;
             int gaugeIndex = Gauges.Instance.IndexOfGauge(Settings.GaugeName);
 
             if (gaugeIndex == -1)
@@ -343,7 +343,7 @@ namespace JalveNix
                 listViewBatches.Items.Clear();
 
                 // Get file list from the storage location.
-                string[] files = System.IO.Directory.GetFiles(Settings.StoragePath, "*.emb");
+                string[] files = System.IO.Directory.GetFiles(Settings.StoragePath, "*" + ClassBatch.Extension);
                 ArrayList fileList = new ArrayList(files);
 
                 // Sort the list.
@@ -391,11 +391,11 @@ namespace JalveNix
             // Takes the lowest number with no existing file. With Batch 1 and Batch 3 on disk this
             // picks "Batch 2". The file is not created here; only the name is reserved on the
             // active batch.
-            for (count = 1; File.Exists(fileName + (string.Format("Batch {0}.emb", count))); count++)
+            for (count = 1; File.Exists(fileName + (string.Format("Batch {0}" + ClassBatch.Extension, count))); count++)
             {
                 ;
             }
-            fileName += (string.Format("Batch {0}.emb", count));
+            fileName += (string.Format("Batch {0}" + ClassBatch.Extension, count));
 
             // Clear the active batch and set a new file name for it.
             ClassBatch.ActiveBatch.Clear();

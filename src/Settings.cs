@@ -26,7 +26,6 @@ namespace JalveNix
 		static Settings()
 		{
 			//* *  Settings* *
-			//* * Settings* *
 			//* * open the file that contains the key-value pairs
 			m_settingsPath=System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			// The settings file always sits in the program directory, so the working directory has
@@ -62,10 +61,8 @@ namespace JalveNix
 				{}
 			}
 			//* * Temperature* *
-			//* * Temperature* *
 			gotCurrentTemperatureUnits = false;
 			//* * Thickness* *
-			//* * Thickness * *
 			gotCurrentThicknessUnits = false;
 		}
 
@@ -116,39 +113,34 @@ namespace JalveNix
 		{
 			// The file is rewritten from scratch on every call, so keys in the file that were
 			// never loaded into the collection are lost.
-			XmlTextWriter m_textWriter= new XmlTextWriter(m_settingsPath,System.Text.Encoding.UTF8);
+			XmlTextWriter textWriter= new XmlTextWriter(m_settingsPath,System.Text.Encoding.UTF8);
 			//* * Header * *
-			//* * Header * *
-			m_textWriter.WriteStartDocument();
-			m_textWriter.WriteStartElement("configuration");
-			m_textWriter.WriteStartElement("appSettings");
+			textWriter.WriteStartDocument();
+			textWriter.WriteStartElement("configuration");
+			textWriter.WriteStartElement("appSettings");
 			//* * Write out each setting * *
-			//* * Write out each setting  * *
 			for(int i=0;i<m_settings.Count;i++)
 			{
-				m_textWriter.WriteStartElement("add"); 
-				m_textWriter.WriteStartAttribute("key", String.Empty);
-				m_textWriter.WriteString(m_settings.GetKey(i));
-				m_textWriter.WriteEndAttribute();
-				m_textWriter.WriteStartAttribute("value", String.Empty);
-				m_textWriter.WriteString(m_settings.Get(i));
-				m_textWriter.WriteEndAttribute();
-				m_textWriter.WriteEndElement();
+				textWriter.WriteStartElement("add"); 
+				textWriter.WriteStartAttribute("key", String.Empty);
+				textWriter.WriteString(m_settings.GetKey(i));
+				textWriter.WriteEndAttribute();
+				textWriter.WriteStartAttribute("value", String.Empty);
+				textWriter.WriteString(m_settings.Get(i));
+				textWriter.WriteEndAttribute();
+				textWriter.WriteEndElement();
 			}
 			//* * Tail * *
-			//* * Tail * *
-			m_textWriter.WriteEndElement();
+			textWriter.WriteEndElement();
 			// This second close ends the configuration root opened with appSettings above, so the
 			// nesting matches what the constructor reads back.
-			m_textWriter.WriteEndElement();
+			textWriter.WriteEndElement();
 			//* * Close XML Text Writer * *
-			//* * Close XML Text Writer * *
-			m_textWriter.Close();
+			textWriter.Close();
 		}
 		#endregion
 
 		#region Instrument gauge name Setting
-		//* * Instrument gauge name setting
 		//* * Instrument gauge name setting
 		/// <summary>
 		/// Gets or sets the name of the instrument.
@@ -168,7 +160,6 @@ namespace JalveNix
 
 		#region Thickness units Settings
 		//* * Thickness units* *
-		//* * Thickness units* *
 		/// <summary>
 		/// Checks if we've read the CurrentThicknessUnits from the xml settings already.
 		/// </summary>
@@ -186,7 +177,6 @@ namespace JalveNix
 			get
 			{
 				//* * Have we read the value from the xml settings already* *
-				//* * Have we read the value from the xml settings already* *
 				if(!gotCurrentThicknessUnits)
 				{
 					// The flag is raised before the file value is parsed, so if the conversion
@@ -194,17 +184,14 @@ namespace JalveNix
 					// retrying.
 					gotCurrentThicknessUnits=true;
 					//* * is the value even in the settings* *
-					//* * is the value even in the settings* *
 					if(Settings.IsNull("CurrentThicknessUnits"))
 					{
 						//* * no, set to default value * *
-						//* * no, set to default value  * *
 						currentThicknessUnits=ClassBatch.BatchUnits.Microns;
 					}
 					else
 					{
 						//* * get it from the settings file* *
-						//* * get it from the settings file * *
 						currentThicknessUnits=(ClassBatch.BatchUnits)Convert.ToInt16(Settings.GetValue("CurrentThicknessUnits"));
 					}
 				}
@@ -214,7 +201,6 @@ namespace JalveNix
 			{
 				currentThicknessUnits=value;
 				//* * make sure the Get won't erase this value * *
-				//* * make sure the Get won't erase this value  * *
 				gotCurrentThicknessUnits=true;
 				// Writing the number rather than the name keeps this symmetric with the
 				// Convert.ToInt16 read above.
@@ -226,7 +212,6 @@ namespace JalveNix
 		#region Temperature  units Settings
 
 		//* * temperature units* *
-		//* * temperature units * *
 		/// <summary>
 		/// Checks if we've read the currentTemperatureUnits from the xml settings already.
 		/// </summary>
@@ -244,24 +229,20 @@ namespace JalveNix
 			get
 			{
 				//* * Have we read the value from the xml settings already* *
-				//* * Have we read the value from the xml settings already* *
 				if(!gotCurrentTemperatureUnits)
 				{
 					// As for thickness, the flag is raised first, so a failed conversion is not
 					// retried on the next read.
 					gotCurrentTemperatureUnits=true;
 					//* * is the value even in the settings* *
-					//* * is the value even in the settings* *
 					if(Settings.IsNull("CurrentTemperatureUnits"))
 					{
-						//* * no, set to default value * *
 						//* * no, set to default value * *
 						currentTemperatureUnits=ClassBatch.BatchUnits.Celsius;
 					}
 					else
 					{
 						//* * get it from the settings file* *
-						//* * get it from the settings file * *
 						currentTemperatureUnits=(ClassBatch.BatchUnits)Convert.ToInt16(Settings.GetValue("CurrentTemperatureUnits"));
 					}
 				}
@@ -270,7 +251,6 @@ namespace JalveNix
 			set
 			{
 				currentTemperatureUnits=value;
-				//* * make sure the Get won't erase this value* *
 				//* * make sure the Get won't erase this value* *
 				gotCurrentTemperatureUnits=true;
 				// Stored as a short number, the same format the getter parses with
@@ -305,7 +285,6 @@ namespace JalveNix
 		#region StoragePath Settings
 
 		//* * StoragePath* *
-		//* * StoragePath* *
 		/// <summary>
 		/// Gets or sets where to store the saved batches.
 		/// </summary>
@@ -314,15 +293,12 @@ namespace JalveNix
 			get
 			{
 				//* * Is the setting in the Settings.xml file* *
-				//* * Is the setting in the Settings.xml file* *
 				if(IsNull("StoragePath"))
 				{
-					//* * no, it's not, set to default value * *
 					//* * no, it's not, set to default value * *
 					SetValue("StoragePath",ClassFolder.GetMyDocuments()+"\\My Coatings");
 				}
 				//* * get the value * *
-				//* * get the value  * *
 				return GetValue("StoragePath");
 			}
 			set
@@ -375,7 +351,7 @@ namespace JalveNix
 
 			// No separator check is made, so a StoragePath ending in a backslash gives a doubled
 			// one; a batch id of abc gives StoragePath\abc.emb.
-			return StoragePath+"\\"+batchID+".emb";
+			return StoragePath+"\\"+batchID+ClassBatch.Extension;
 		}
 
 		/// <summary>
