@@ -58,13 +58,13 @@ namespace JalveNix
                     this.fileNames.Add(Settings.BatchToFileName(item.Text));
                 }
             }
-            base.DialogResult = DialogResult.OK;
+            this.DialogResult = DialogResult.OK;
             this.Close();
         }
 
         private void menuItemCancel_Click(object sender, EventArgs e)
         {
-            base.DialogResult = DialogResult.Cancel;
+            this.DialogResult = DialogResult.Cancel;
             this.Close();
         }
 
@@ -74,11 +74,11 @@ namespace JalveNix
             try
             {
                 this.listViewBatches.Items.Clear();
-                ArrayList arrayList = new ArrayList(Directory.GetFiles(@Settings.StoragePath, "*.emb"));
+                ArrayList fileList = new ArrayList(Directory.GetFiles(Settings.StoragePath, "*" + ClassBatch.Extension));
                 // Logical order puts numbered batches as 2 before 10 rather than by plain
                 // character order.
-                arrayList.Sort(StringLogicalComparer.Default);
-                foreach (string fileName in arrayList)
+                fileList.Sort(StringLogicalComparer.Default);
+                foreach (string fileName in fileList)
                 {
                     ListViewItem item = new ListViewItem(Path.GetFileNameWithoutExtension(fileName));
                     ClassBatch.BatchHeaderStruct batchHeader = ClassBatch.GetBatchHeader(fileName);
@@ -98,7 +98,7 @@ namespace JalveNix
             }
             // Fills the name column with the width left after the readings column and a vertical
             // scrollbar, so no horizontal scrollbar appears.
-            this.listViewBatches.Columns[0].Width = this.listViewBatches.ClientRectangle.Width - this.listViewBatches.Columns[1].Width - GetSystemMetrics(2);
+            this.listViewBatches.Columns[0].Width = this.listViewBatches.ClientRectangle.Width - this.listViewBatches.Columns[1].Width - GetSystemMetrics(SM_CXVSCROLL);
         }
 
         private void FormReportBatches_Load(object sender, EventArgs e)
@@ -128,9 +128,9 @@ namespace JalveNix
 
         private void InitializeComponent()
         {
-            ListViewItem item = new ListViewItem();
-            ListViewItem item2 = new ListViewItem();
-            ComponentResourceManager manager = new ComponentResourceManager(typeof(FormReportBatches));
+            ListViewItem listViewItem1 = new ListViewItem();
+            ListViewItem listViewItem2 = new ListViewItem();
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(FormReportBatches));
             this.mainMenuReportBatches = new MainMenu();
             this.menuItemDone = new MenuItem();
             this.menuItemCancel = new MenuItem();
@@ -141,7 +141,7 @@ namespace JalveNix
             this.labelHeader = new Label();
             this.imageListBatches = new ImageList();
             this.userControlI8Frame1.SuspendLayout();
-            base.SuspendLayout();
+            this.SuspendLayout();
             this.mainMenuReportBatches.MenuItems.Add(this.menuItemDone);
             this.mainMenuReportBatches.MenuItems.Add(this.menuItemCancel);
             this.menuItemDone.Text = "Done";
@@ -156,17 +156,17 @@ namespace JalveNix
             this.listViewBatches.Font = new Font("Tahoma", 8f, FontStyle.Bold);
             this.listViewBatches.FullRowSelect = true;
             this.listViewBatches.HeaderStyle = ColumnHeaderStyle.None;
-            item.ImageIndex = 0;
-            item.Text = "Test";
-            item.SubItems.Add("45");
-            item2.ImageIndex = 1;
-            item2.Text = "Test 2";
-            item2.SubItems.Add("4");
-            this.listViewBatches.Items.Add(item);
-            this.listViewBatches.Items.Add(item2);
+            listViewItem1.ImageIndex = 0;
+            listViewItem1.Text = "Test";
+            listViewItem1.SubItems.Add("45");
+            listViewItem2.ImageIndex = 1;
+            listViewItem2.Text = "Test 2";
+            listViewItem2.SubItems.Add("4");
+            this.listViewBatches.Items.Add(listViewItem1);
+            this.listViewBatches.Items.Add(listViewItem2);
             this.listViewBatches.Location = new Point(3, 30);
             this.listViewBatches.Name = "listViewBatches";
-            this.listViewBatches.Size = new Size(234, 0xeb);
+            this.listViewBatches.Size = new Size(234, 235);
             this.listViewBatches.SmallImageList = this.imageListBatches;
             this.listViewBatches.TabIndex = 30;
             this.listViewBatches.View = View.Details;
@@ -184,32 +184,32 @@ namespace JalveNix
             this.userControlI8Frame1.DrawTop = false;
             this.userControlI8Frame1.Location = new Point(0, 0);
             this.userControlI8Frame1.Name = "userControlI8Frame1";
-            this.userControlI8Frame1.Size = new Size(240, 0x18);
+            this.userControlI8Frame1.Size = new Size(240, 24);
             this.labelHeader.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.labelHeader.Font = new Font("Tahoma", 8f, FontStyle.Bold);
-            this.labelHeader.ForeColor = Color.FromArgb(0, 0x40, 0x80);
+            this.labelHeader.ForeColor = Color.FromArgb(0, 64, 128);
             this.labelHeader.Location = new Point(3, 5);
             this.labelHeader.Name = "labelHeader";
-            this.labelHeader.Size = new Size(0xdf, 0x11);
+            this.labelHeader.Size = new Size(223, 17);
             this.labelHeader.Text = "Report Batches";
             this.imageListBatches.Images.Clear();
-            this.imageListBatches.Images.Add((Image)manager.GetObject("resource"));
-            this.imageListBatches.Images.Add((Image)manager.GetObject("resource1"));
-            this.imageListBatches.Images.Add((Image)manager.GetObject("resource2"));
+            this.imageListBatches.Images.Add((Image)resources.GetObject("resource"));
+            this.imageListBatches.Images.Add((Image)resources.GetObject("resource1"));
+            this.imageListBatches.Images.Add((Image)resources.GetObject("resource2"));
             this.AutoScaleDimensions = new SizeF(96f, 96f);
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.AutoScroll = true;
-            base.ClientSize = new Size(0xf0, 0x10c);
+            this.ClientSize = new Size(240, 268);
             this.ControlBox = false;
-            base.Controls.Add(this.listViewBatches);
-            base.Controls.Add(this.userControlI8Frame1);
+            this.Controls.Add(this.listViewBatches);
+            this.Controls.Add(this.userControlI8Frame1);
             this.Menu = this.mainMenuReportBatches;
             this.MinimizeBox = false;
             this.Name = "FormReportBatches";
             this.Text = "VelvoroMaster Mobile";
-            base.Load += new EventHandler(this.FormReportBatches_Load);
+            this.Load += new EventHandler(this.FormReportBatches_Load);
             this.userControlI8Frame1.ResumeLayout(false);
-            base.ResumeLayout(false);
+            this.ResumeLayout(false);
         }
     }
 }
