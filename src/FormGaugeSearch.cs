@@ -200,7 +200,7 @@ namespace JalveNix
 		{
 			get
 			{
-				return (string)aList[index];
+				return aList[index];
 			}
 			set
 			{

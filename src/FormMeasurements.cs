@@ -58,7 +58,7 @@ namespace JalveNix
 		{
 			// Holds one display string per batch column. This assumes ColumnCount is never above
 			// 7, or the loops below index past the end.
-			lastMeasurement = new String[7];
+			lastMeasurement = new String[ClassReading.MaxColumns];
 			InitializeComponent();
 		}
 
@@ -333,7 +333,7 @@ namespace JalveNix
 			}
 		}
 
-		private void userControlI8Frame1_Paint(object sender, PaintEventArgs e)
+		private void userControlReading_Paint(object sender, PaintEventArgs e)
 		{
 			String strLastMeasurement = " -" + ClassBatch.ActiveBatch.FromBatchStr(ClassBatch.ActiveColumn, 1.0);
 			Rectangle clientRect = userControlReading.ClientRectangle;
@@ -782,7 +782,7 @@ namespace JalveNix
 			this.userControlReading.Location = new System.Drawing.Point(3, 52);
 			this.userControlReading.Name = "userControlReading";
 			this.userControlReading.Size = new System.Drawing.Size(234, 60);
-			this.userControlReading.Paint += new System.Windows.Forms.PaintEventHandler(this.userControlI8Frame1_Paint);
+			this.userControlReading.Paint += new System.Windows.Forms.PaintEventHandler(this.userControlReading_Paint);
 			// 
 			// labelUnits
 			// 

@@ -118,20 +118,20 @@ namespace JalveNix
             // 
             // mainMenuPicture
             // 
-            System.Windows.Forms.MenuItem local1 = new MenuItem();
-            local1.MenuItems.Add(this.menuItemOpenMeasurements);
-            local1.MenuItems.Add(this.menuItemOpenDetails);
-            local1.MenuItems.Add(this.menuItemOpenIndividuals);
-            local1.MenuItems.Add(this.menuItemOpenHistogram);
-            local1.MenuItems.Add(this.menuItemOpenPicture);
-            local1.MenuItems.Add(this.menuItem1);
-            local1.MenuItems.Add(this.menuItemTakePhoto);
-            local1.MenuItems.Add(this.menuItemSelectPicture);
-            local1.MenuItems.Add(this.menuItemRemove);
-            local1.Text = "Menu";
-            local1.Popup += new System.EventHandler(this.menuItemMenu_Popup);
+            System.Windows.Forms.MenuItem menuItemMenu = new MenuItem();
+            menuItemMenu.MenuItems.Add(this.menuItemOpenMeasurements);
+            menuItemMenu.MenuItems.Add(this.menuItemOpenDetails);
+            menuItemMenu.MenuItems.Add(this.menuItemOpenIndividuals);
+            menuItemMenu.MenuItems.Add(this.menuItemOpenHistogram);
+            menuItemMenu.MenuItems.Add(this.menuItemOpenPicture);
+            menuItemMenu.MenuItems.Add(this.menuItem1);
+            menuItemMenu.MenuItems.Add(this.menuItemTakePhoto);
+            menuItemMenu.MenuItems.Add(this.menuItemSelectPicture);
+            menuItemMenu.MenuItems.Add(this.menuItemRemove);
+            menuItemMenu.Text = "Menu";
+            menuItemMenu.Popup += new System.EventHandler(this.menuItemMenu_Popup);
             this.mainMenuPicture.MenuItems.Add(this.menuItemDone);
-            this.mainMenuPicture.MenuItems.Add(local1);
+            this.mainMenuPicture.MenuItems.Add(menuItemMenu);
             // 
             // menuItemDone
             // 
