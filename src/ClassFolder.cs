@@ -33,15 +33,14 @@ namespace JalveNix
 			// 256 characters is enough for a CE path, which is limited to MAX_PATH (260) including
 			// the terminator.
 			System.Text.StringBuilder s = new System.Text.StringBuilder(256);
-			int r;
 
 			const int CSIDL_PERSONAL = 0x0005; // "My Documents" folder is a special value in CE.
 
-			r = SHGetSpecialFolderPath(IntPtr.Zero, s, CSIDL_PERSONAL, false);
+			SHGetSpecialFolderPath(IntPtr.Zero, s, CSIDL_PERSONAL, false);
 
 			IntPtr pidl;
-			r = SHGetSpecialFolderLocation(IntPtr.Zero, CSIDL_PERSONAL, out pidl);
-			r = SHGetPathFromIDList(pidl, s);
+			SHGetSpecialFolderLocation(IntPtr.Zero, CSIDL_PERSONAL, out pidl);
+			SHGetPathFromIDList(pidl, s);
 			Marshal.FreeCoTaskMem(pidl);
 			return s.ToString();
 		}

@@ -26,13 +26,12 @@ namespace JalveNix
             IImage image;
             IBitmapImage bmp;
 
-            Size imageSize = new Size();
             // Load the image from file and obtain its IImage interface.
             factory.CreateImageFromFile(fileName, out image);
             // Check if we need to scale the image to make it fit (its size in pixels):
             ImageInfo imageInfo;
             image.GetImageInfo(out imageInfo);
-            imageSize = new Size((int)imageInfo.Width, (int)imageInfo.Height);
+            Size imageSize = new Size((int)imageInfo.Width, (int)imageInfo.Height);
             double scaleFactor;
             // The larger ratio picks the side that limits the fit. E.g. 640x480 into 320x320 gives
             // ratios 2 and 1, so the factor is 2 and the bitmap is 320x240.

@@ -74,7 +74,6 @@ namespace JalveNix
             bDown = false;
             bPushed = false;
             showWarning = false;
-            Rectangle rect = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
 
             IntPtr hdc = GetDC(IntPtr.Zero);
 
