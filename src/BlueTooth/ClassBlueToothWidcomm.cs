@@ -26,12 +26,12 @@ namespace JalveNix.BlueTooth
         /// Static, so two instances of this class still never call into the native library at the
         /// same time.
         /// </summary>
-        private static object instance = new object();
+        private static object stackLock = new object();
     	
         /// <summary>
         /// Zero until Open fills it in; the transport calls pass it through as it stands.
         /// </summary>
-        private IntPtr	rfCommClass = (IntPtr)0;
+        private IntPtr	rfCommClass = IntPtr.Zero;
 
         #region External Function Helpers
 
@@ -99,7 +99,7 @@ namespace JalveNix.BlueTooth
             {
                 int	value;
 
-                lock(instance)
+                lock(stackLock)
                 {
                     value = RFCommTransportDataAvail(rfCommClass);
                 }
@@ -114,7 +114,7 @@ namespace JalveNix.BlueTooth
             {
                 bool value;
 
-                lock (instance)
+                lock (stackLock)
                 {
                     value = RFCommTransportConnected(rfCommClass);
                 }
@@ -144,7 +144,7 @@ namespace JalveNix.BlueTooth
 
         public override void Shutdown()
         {
-            lock (instance)
+            lock (stackLock)
             {
                 ShutdownWidcomm();
             }
@@ -152,7 +152,7 @@ namespace JalveNix.BlueTooth
 
         public override void Inquiry()
         {
-            lock(instance)
+            lock(stackLock)
             {
                 Int32	deviceCount;
                 Byte[]	bda;
@@ -219,7 +219,7 @@ namespace JalveNix.BlueTooth
         {
             Boolean	bonded;
 
-            lock(instance)
+            lock(stackLock)
             {
                 bonded = RFCommBonded(activeBDA);
             }
@@ -232,7 +232,7 @@ namespace JalveNix.BlueTooth
             int		resultCode;
             Boolean bonded; 
             
-            lock(instance)
+            lock(stackLock)
             {
                 // Uses the address selected in the base class; the pin is passed as a char array.
                 resultCode = RFCommBond(activeBDA, pinCode.ToCharArray());
@@ -247,7 +247,7 @@ namespace JalveNix.BlueTooth
         {
             bool unbonded;
 
-            lock (instance)
+            lock (stackLock)
             {
                 unbonded = RFCommUnBond(activeBDA);
             }
@@ -259,7 +259,7 @@ namespace JalveNix.BlueTooth
 
         public override bool Open()
         {
-            lock(instance)
+            lock(stackLock)
             {
                 // Fills rfCommClass with the native connection handle used by every later read and
                 // write.
@@ -269,7 +269,7 @@ namespace JalveNix.BlueTooth
 
         public override void Close()
         {
-            lock(instance)
+            lock(stackLock)
             {
                 RFCommTransportClose(rfCommClass);
             }
@@ -277,7 +277,7 @@ namespace JalveNix.BlueTooth
 
         public override byte ReadByte()
         {
-            lock(instance)
+            lock(stackLock)
             {
                 return RFCommTransportRead(rfCommClass);
             }
@@ -289,7 +289,7 @@ namespace JalveNix.BlueTooth
         /// </summary>
         public override Int32 Read(Byte[] buffer)
         {
-            lock(instance)
+            lock(stackLock)
             {
                 Int32 index = 0;
                 // DataAvailable takes the same lock again; that works because Monitor locks are
@@ -305,7 +305,7 @@ namespace JalveNix.BlueTooth
 
         public override void WriteByte(byte value)
         {
-            lock(instance)
+            lock(stackLock)
             {
                 Byte[] buffer = new Byte[1];
                 buffer[0] = value;
@@ -318,7 +318,7 @@ namespace JalveNix.BlueTooth
 
         public override void Write(byte[] value)
         {
-            lock(instance)
+            lock(stackLock)
             {
                 RFCommTransportWrite(	value, 
                                         value.Length, 

@@ -407,7 +407,7 @@ namespace JalveNix.BlueTooth
 
         public override bool Bonded()
         {
-            lock (instance)
+            lock (stackLock)
             {
                 return false;
             }
@@ -418,7 +418,7 @@ namespace JalveNix.BlueTooth
         /// </summary>
         public override bool Bond(String pinCode)
         {
-            lock (instance)
+            lock (stackLock)
             {
                 m_pin = pinCode;
                 return true;
@@ -427,7 +427,7 @@ namespace JalveNix.BlueTooth
 
         public override bool UnBond()
         {
-            lock (instance)
+            lock (stackLock)
             {
                 return false;
             }
@@ -444,7 +444,7 @@ namespace JalveNix.BlueTooth
             byte[] bda = new byte[6];
             Guid interfaceGuid = new Guid("00001101-0000-1000-8000-00805F9B34FB");
 
-            lock (instance)
+            lock (stackLock)
             {
                 // Drops bytes left from a previous link, so Read returns only data from this
                 // connection.
@@ -506,7 +506,7 @@ namespace JalveNix.BlueTooth
 
         public override void Close()
         {
-            lock (instance)
+            lock (stackLock)
             {
                 // Needs a prior Open, because clientSocket is created only in InternalOpen.
                 clientSocket.Close();
@@ -519,7 +519,7 @@ namespace JalveNix.BlueTooth
         /// </summary>
         public override byte ReadByte()
         {
-            lock (instance)
+            lock (stackLock)
             {
                 byte[] buffer = new byte[1];
                 Read(buffer);
@@ -533,7 +533,7 @@ namespace JalveNix.BlueTooth
         /// </summary>
         public override int Read(byte[] buffer)
         {
-            lock (instance)
+            lock (stackLock)
             {
                 if (clientSocket.Available > 0)
                 {
@@ -557,7 +557,7 @@ namespace JalveNix.BlueTooth
 
         public override void WriteByte(byte value)
         {
-            lock (instance)
+            lock (stackLock)
             {
                 byte[] buffer = new byte[1];
                 buffer[0] = value;
@@ -567,7 +567,7 @@ namespace JalveNix.BlueTooth
 
         public override void Write(byte[] value)
         {
-            lock (instance)
+            lock (stackLock)
             {
                 clientSocket.Send(value);
             }
@@ -578,7 +578,7 @@ namespace JalveNix.BlueTooth
         {
             get
             {
-                lock (instance)
+                lock (stackLock)
                 {
                     // Counts bytes queued locally plus those still pending in the socket.
                     int available = internalBuffer.Count + clientSocket.Available;
@@ -595,7 +595,7 @@ namespace JalveNix.BlueTooth
         {
             get
             {
-                lock (instance)
+                lock (stackLock)
                 {
                     byte[] buffer = new byte[4];
 
@@ -618,7 +618,7 @@ namespace JalveNix.BlueTooth
         /// <summary>
         /// Static, so every instance serializes on this one lock.
         /// </summary>
-        private static Object instance = new Object(); // Wide lock
+        private static Object stackLock = new Object(); // Wide lock
 
 
         private string m_pin;
