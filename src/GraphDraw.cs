@@ -76,17 +76,17 @@ namespace JalveNix
 
         public void Draw(Graphics gxOff, Rectangle clientRectangle)
         {
-            double digital;
-            int decimals;
+            double stepY;
+            int stepCount;
             double pixelsPerUnitY;
             double yScale = 0;
             double xScale = 0;
             double pixelsPerUnitX = 0;
-            int deciGap;
+            int xLabelStep;
             int readingsPerPixel;
             int xScaleReadingSkip;
-            double highLimitInPixels = 0;
-            double lowLimitInPixels = 0;
+            double highLimitValue = 0;
+            double lowLimitValue = 0;
 
             // Cleared first, so an empty batch or a plot area under 20 pixels leaves a blank white
             // graph.
@@ -106,16 +106,16 @@ namespace JalveNix
             // line falls inside the plot.
             if (activeColumn.HighLimitApplied)
             {
-                highLimitInPixels = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.HighLimit);
-                m_maxYValue = Math.Max(m_maxYValue, highLimitInPixels);
-                m_minYValue = Math.Min(m_minYValue, highLimitInPixels);
+                highLimitValue = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.HighLimit);
+                m_maxYValue = Math.Max(m_maxYValue, highLimitValue);
+                m_minYValue = Math.Min(m_minYValue, highLimitValue);
             }
 
             if (activeColumn.LowLimitApplied)
             {
-                lowLimitInPixels = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.LowLimit);
-                m_maxYValue = Math.Max(m_maxYValue, lowLimitInPixels);
-                m_minYValue = Math.Min(m_minYValue, lowLimitInPixels);
+                lowLimitValue = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.LowLimit);
+                m_maxYValue = Math.Max(m_maxYValue, lowLimitValue);
+                m_minYValue = Math.Min(m_minYValue, lowLimitValue);
             }
 
             double gaugeRange = m_maxYValue - m_minYValue;
@@ -128,26 +128,26 @@ namespace JalveNix
                 gaugeRange = m_maxYValue - m_minYValue;
             }
 
-            decimals = 8; // Set number of y scale digital desired
+            stepCount = 8; // Set number of y scale steps desired
             double dScaleResolution = ClassBatch.ActiveBatch.GetColumnReadingResolution(ClassBatch.ActiveColumn);
             // Starts from the power of ten below range/8 and doubles until at most 8 steps fit and
             // the step is no finer than the resolution. E.g. range 37 (10 to 47), resolution 0.1:
             // 1, 2, 4, then 8.
-            digital = Math.Pow(10, Math.Floor(Math.Log10(gaugeRange / decimals)));
-            while (((gaugeRange / digital) > decimals) || (digital < dScaleResolution))
+            stepY = Math.Pow(10, Math.Floor(Math.Log10(gaugeRange / stepCount)));
+            while (((gaugeRange / stepY) > stepCount) || (stepY < dScaleResolution))
             {
-                digital *= 2;
+                stepY *= 2;
             }
-            digital = Math.Round(digital / dScaleResolution) * dScaleResolution;
-            // decimals becomes the grid step count, at least 4. E.g. max(4, 4+2) = 6, the minimum
+            stepY = Math.Round(stepY / dScaleResolution) * dScaleResolution;
+            // stepCount becomes the grid step count, at least 4. E.g. max(4, 4+2) = 6, the minimum
             // 10 becomes round(1.25)*8-8 = 0, and the maximum is 0+6*8 = 48.
-            decimals = Math.Max(4,(int)(gaugeRange / digital) + 2);
-            m_minYValue = Math.Round(m_minYValue / digital) * digital - digital;
+            stepCount = Math.Max(4,(int)(gaugeRange / stepY) + 2);
+            m_minYValue = Math.Round(m_minYValue / stepY) * stepY - stepY;
             // A minimum rounded down by almost half a step can leave the top under the maximum;
             // one more step covers it.
-            if (m_minYValue + decimals * digital < m_maxYValue)
-                decimals++;
-            m_maxYValue = m_minYValue + decimals * digital;
+            if (m_minYValue + stepCount * stepY < m_maxYValue)
+                stepCount++;
+            m_maxYValue = m_minYValue + stepCount * stepY;
             gaugeRange = m_maxYValue - m_minYValue;
 
             int xAxisStart = 0; // Pixels from left of control where x-axis (bottom) starts.
@@ -165,35 +165,33 @@ namespace JalveNix
             xAxisEnd = (int)(gxOff.MeasureString(m_maxXValue.ToString().PadLeft(3, '0') + "0", m_normalFont).Width / 2);
 
             // The bottom holds the x labels; the top line leaves room for half of the top y label.
-            yAxisStart = (int)((float)gxOff.MeasureString("0", m_normalFont).Height * 1.5);
+            yAxisStart = (int)(gxOff.MeasureString("0", m_normalFont).Height * 1.5);
             yAxisEnd = (int)gxOff.MeasureString("0", m_normalFont).Height;
 
-            Rectangle graphRectangle = clientRectangle;
-
-            Rectangle plotArea = new Rectangle(graphRectangle.X + xAxisStart,
-                                                graphRectangle.Y + yAxisEnd,
-                                                graphRectangle.Width - xAxisStart - xAxisEnd,
-                                                graphRectangle.Height - yAxisStart - yAxisEnd);
+            Rectangle plotArea = new Rectangle(clientRectangle.X + xAxisStart,
+                                                clientRectangle.Y + yAxisEnd,
+                                                clientRectangle.Width - xAxisStart - xAxisEnd,
+                                                clientRectangle.Height - yAxisStart - yAxisEnd);
 
             if (plotArea.Width < 20 || plotArea.Height < 20) { return; }
 
-            // Because gaugeRange equals decimals * digital, yScale and pixelsPerUnitY agree:
+            // Because gaugeRange equals stepCount * stepY, yScale and pixelsPerUnitY agree:
             // value-to-pixel and pixels per grid step.
             yScale = plotArea.Height / gaugeRange;
-            pixelsPerUnitY = (double)plotArea.Height / decimals;
+            pixelsPerUnitY = (double)plotArea.Height / stepCount;
 
             // X-Axis scaling
-            long longGap;
+            long xSteps;
             {
-                longGap = (long)m_maxXValue;
-                deciGap = 1;
+                xSteps = (long)m_maxXValue;
+                xLabelStep = 1;
 
                 // With one reading the maximum is 0, so xScale stays 0 and plotting takes the
                 // per-pixel min/max branch.
                 if (m_maxXValue > 0)
                 {
                     xScale = plotArea.Width / m_maxXValue;
-                    pixelsPerUnitX = (double)plotArea.Width / longGap;
+                    pixelsPerUnitX = (double)plotArea.Width / xSteps;
                     readingsPerPixel = (int)(1 / xScale);
                     // determine how wide the text is of the largest number so we can skip printing on this interval
                     xScaleReadingSkip = (int)(gxOff.MeasureString("M" + m_maxXValue.ToString() + "M", m_normalFont).Width / pixelsPerUnitX);
@@ -213,11 +211,11 @@ namespace JalveNix
             {
                 // Grid lines start one step above the x axis, so the axis itself is not overdrawn.
                 double yPos = plotArea.Y + plotArea.Height - pixelsPerUnitY;
-                double yScalePos = digital;
-                for (int i = 0; i < decimals; i++)
+                double yScalePos = stepY;
+                for (int i = 0; i < stepCount; i++)
                 {
                     gxOff.DrawLine(m_gridPen, plotArea.X, (int)yPos, plotArea.X + plotArea.Width, (int)yPos);
-                    yScalePos += digital;
+                    yScalePos += stepY;
                     yPos -= pixelsPerUnitY;
                 }
             }
@@ -244,7 +242,7 @@ namespace JalveNix
                     // their highest to their lowest value.
                     if (xScale > .5)
                     {
-                        thisPoint.X = (int)(plotArea.X +  ((double)readingCount * xScale));
+                        thisPoint.X = (int)(plotArea.X +  (readingCount * xScale));
                         thisPoint.Y = (int)(plotArea.Y + plotArea.Height - (dataValue * yScale));
 
                         // The first point starts from itself, so the first segment is a single
@@ -307,7 +305,7 @@ namespace JalveNix
             if (activeColumn.HighLimitApplied)
             {
                 // Uses the same offset and scale as the readings.
-                int highLimitPosition = (int)(plotArea.Y + plotArea.Height - ((highLimitInPixels - m_minYValue) * yScale));
+                int highLimitPosition = (int)(plotArea.Y + plotArea.Height - ((highLimitValue - m_minYValue) * yScale));
 
                 gxOff.DrawLine(m_limitPen, 
                     plotArea.X, 
@@ -317,7 +315,7 @@ namespace JalveNix
             }
             if (activeColumn.LowLimitApplied)
             {
-                int lowLimitPosition = (int)(plotArea.Y + plotArea.Height - ((lowLimitInPixels - m_minYValue) * yScale));
+                int lowLimitPosition = (int)(plotArea.Y + plotArea.Height - ((lowLimitValue - m_minYValue) * yScale));
 
                 gxOff.DrawLine(m_limitPen,
                     plotArea.X,
@@ -331,39 +329,39 @@ namespace JalveNix
             // Draw X Axis.
             gxOff.DrawLine(m_axisPen, plotArea.X, plotArea.Y + plotArea.Height, plotArea.X + plotArea.Width, plotArea.Y + plotArea.Height);
 
-            // Printing y Scale digital
+            // Printing y Scale labels
             if (m_showYScale)
             {
-                double x5, yValue;
-                x5 = plotArea.Y + plotArea.Height;
+                double yPos, yValue;
+                yPos = plotArea.Y + plotArea.Height;
                 yValue = m_minYValue;
 
-                // Draws decimals+1 labels from the bottom up, starting at the adjusted minimum and
-                // stepping by digital.
-                for (int i = 0; i <= decimals; i++)
+                // Draws stepCount+1 labels from the bottom up, starting at the adjusted minimum and
+                // stepping by stepY.
+                for (int i = 0; i <= stepCount; i++)
                 {
                     string sNum = yValue.ToString(ClassBatch.ActiveBatch.GetColumnReadingFormat(ClassBatch.ActiveColumn));
                     SizeF size = gxOff.MeasureString(sNum, m_normalFont);
-                    gxOff.DrawString(sNum, m_normalFont, m_blackBrush, graphRectangle.X + (xAxisStart) - size.Width - 2, (int)(x5 - size.Height / 2));
-                    yValue += digital;
-                    x5 -= pixelsPerUnitY;
+                    gxOff.DrawString(sNum, m_normalFont, m_blackBrush, clientRectangle.X + (xAxisStart) - size.Width - 2, (int)(yPos - size.Height / 2));
+                    yValue += stepY;
+                    yPos -= pixelsPerUnitY;
                 }
             }
             if (m_showXScale)
             {
-                // Printing x Scale digital
+                // Printing x Scale labels
                 double xPos = plotArea.X;
-                double dX = deciGap;
-                // One slot per reading index. Labels start at deciGap, so index 0 is shown as 1.
-                for (int i = 0; i < longGap + 1; i++)
+                double dX = xLabelStep;
+                // One slot per reading index. Labels start at xLabelStep, so index 0 is shown as 1.
+                for (int i = 0; i < xSteps + 1; i++)
                 {
                     if (xScaleReadingSkip == 0 || i % xScaleReadingSkip == 0)
                     {
                         string sNum = dX.ToString("0");
                         SizeF size = gxOff.MeasureString(sNum, m_normalFont);
-                        gxOff.DrawString(sNum, m_normalFont, m_blackBrush, (float)xPos - (size.Width / 2), (graphRectangle.Bottom - (size.Height*1.2f)));
+                        gxOff.DrawString(sNum, m_normalFont, m_blackBrush, (float)xPos - (size.Width / 2), (clientRectangle.Bottom - (size.Height*1.2f)));
                     }
-                    dX += deciGap;
+                    dX += xLabelStep;
                     xPos += pixelsPerUnitX;
                 }
             }

@@ -115,22 +115,22 @@ namespace JalveNix
 			{
 				return;
 			}
-			ClassReadingColumn cd = ClassBatch.ActiveBatch.GetReadingColumn(ClassBatch.ActiveColumn);
+			ClassReadingColumn activeColumn = ClassBatch.ActiveBatch.GetReadingColumn(ClassBatch.ActiveColumn);
 
-			m_maxYValue = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, cd.StatMax);
-			m_minYValue = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, cd.StatMin);
+			m_maxYValue = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.StatMax);
+			m_minYValue = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.StatMin);
 			double maxLimit = 0, minLimit = 0;
 			// The limits widen the value range, so both limit lines stay inside the plot even when
 			// every reading lies between them.
-			if (cd.HighLimitApplied == true)
+			if (activeColumn.HighLimitApplied == true)
 			{
-				maxLimit = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, cd.HighLimit);
+				maxLimit = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.HighLimit);
 				m_maxYValue = Math.Max(m_maxYValue,maxLimit);
 				m_minYValue = Math.Min(m_minYValue,maxLimit);
 			}
-			if (cd.LowLimitApplied == true)
+			if (activeColumn.LowLimitApplied == true)
 			{
-				minLimit = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, cd.LowLimit);
+				minLimit = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn, activeColumn.LowLimit);
 				m_maxYValue = Math.Max(m_maxYValue,minLimit);
 				m_minYValue = Math.Min(m_minYValue,minLimit);
 			}
@@ -174,13 +174,13 @@ namespace JalveNix
 				bins++;
 			m_maxYValue = m_minYValue + bins * stepsY;
 			range = m_maxYValue-m_minYValue;
-			int[] yh = new int[bins+1];
+			int[] binCounts = new int[bins+1];
 			// This array is sized by ValidReadingCount, so the readings that are not cancelled
 			// must not outnumber it.
-			int[] ldata = new int[ClassBatch.ActiveBatch.ValidReadingCount];
+			int[] readingSteps = new int[ClassBatch.ActiveBatch.ValidReadingCount];
 
 			double readingVal;
-			int nidx = 0;
+			int readingIndex = 0;
 
 			// convert from double to int, 
 			// If we didn't do this, we would be getting all the rounding errors which makes the histogram 
@@ -191,34 +191,34 @@ namespace JalveNix
 				{
 					readingVal = ClassBatch.ActiveBatch.FromBatchVal(ClassBatch.ActiveColumn,item.Value[ClassBatch.ActiveColumn]) - m_minYValue;
 					// Each reading becomes a whole count of resolution units above the lower edge.
-					ldata[nidx++] = (int)(readingVal / ClassBatch.ActiveBatch.GetColumnReadingResolution(ClassBatch.ActiveColumn));
+					readingSteps[readingIndex++] = (int)(readingVal / ClassBatch.ActiveBatch.GetColumnReadingResolution(ClassBatch.ActiveColumn));
 				}
 			}
 			{
-				int istepY = (int)Math.Max(1,(int)(stepsY / ClassBatch.ActiveBatch.GetColumnReadingResolution(ClassBatch.ActiveColumn)));
+				int stepsPerBin = Math.Max(1,(int)(stepsY / ClassBatch.ActiveBatch.GetColumnReadingResolution(ClassBatch.ActiveColumn)));
 				// count up how many fall in to each of the ranges
-				foreach (int i in ldata)
+				foreach (int i in readingSteps)
 				{
-					// yh has bins+1 slots, so index bins is still counted and anything higher is
-					// dropped.
-					if ((i / istepY) <= bins)
+					// binCounts has bins+1 slots, so index bins is still counted and anything higher
+					// is dropped.
+					if ((i / stepsPerBin) <= bins)
 					{
-						yh[(i / istepY)]++;
+						binCounts[(i / stepsPerBin)]++;
 					}
 				}
 				m_maxXValue = 0;
 				// find out how high the graph has to be to fit everything
 				for (int i=0; i<bins; i++)
 				{
-					// The top slot yh[bins] is left out of the count scale and is never drawn as a
-					// bar.
-					m_maxXValue = Math.Max((int)yh[i],m_maxXValue);
+					// The top slot binCounts[bins] is left out of the count scale and is never drawn
+					// as a bar.
+					m_maxXValue = Math.Max(binCounts[i],m_maxXValue);
 				}
 
 
 				int maxValWidth = 0;
-				int maxYLabelWidth = 0;
-				int bottomXLabelHeightHalf = 0;
+				int bottomXLabelHeight = 0;
+				int bottomXLabelWidthHalf = 0;
 				{
 					SizeF size = gxOff.MeasureString((m_maxYValue).ToString(ClassBatch.ActiveBatch.GetColumnReadingFormat(ClassBatch.ActiveColumn))+"M",m_normalFont);
 					int maxYValueWidthControlCoordinates = (int)size.Width;
@@ -235,18 +235,17 @@ namespace JalveNix
 					// Reserve half the width of the widest count label on the right, so the last
 					// label, centred on the right edge, stays in view.
 					SizeF maxXWidth = gxOff.MeasureString((m_maxXValue).ToString().PadLeft(3,'0')+"0",m_normalFont);
-					bottomXLabelHeightHalf = (int)(maxXWidth.Width / 2f);
+					bottomXLabelWidthHalf = (int)(maxXWidth.Width / 2f);
 				}
 				{
 					SizeF size = gxOff.MeasureString("0",m_normalFont);
 					// One and a half text lines are reserved below the plot for the count labels.
-					maxYLabelWidth = (int)(size.Height*1.5f);
+					bottomXLabelHeight = (int)(size.Height*1.5f);
 				}
 				{
 					SizeF size = gxOff.MeasureString("0",m_normalFont);
-					int small = (int)size.Height;
-					Rectangle cli = clientRectangle;
-					Rectangle scaleRect = new Rectangle(cli.X+maxValWidth,cli.Y+small,cli.Width-maxValWidth-bottomXLabelHeightHalf,cli.Height-maxYLabelWidth-small);
+					int textHeight = (int)size.Height;
+					Rectangle scaleRect = new Rectangle(clientRectangle.X+maxValWidth,clientRectangle.Y+textHeight,clientRectangle.Width-maxValWidth-bottomXLabelWidthHalf,clientRectangle.Height-bottomXLabelHeight-textHeight);
 					// The plot area is too small, so only the background remains.
 					if ((scaleRect.Width < 20) ||(scaleRect.Height < 20))
 					{
@@ -261,7 +260,7 @@ namespace JalveNix
 					double stepX = 1;
 
 					double scaleX = scaleRect.Width / m_maxXValue;
-					double widthX = (double)scaleRect.Width/(double)maxX;
+					double widthX = (double)scaleRect.Width/maxX;
 
 					int labelsToSkip;
 					{
@@ -273,25 +272,25 @@ namespace JalveNix
 
 						for (int i=0;i<bins;i++)
 						{
-							if (yh[i] > 0)
+							if (binCounts[i] > 0)
 							{
 								// The +4 and -3 leave a gap between neighbouring bars. The 2-pixel
 								// minimum width keeps a bin with a single reading visible.
-								gxOff.FillRectangle(m_barBrush,scaleRect.X,(int)(y-heightY+4),Math.Max((int)(yh[i]*scaleX),2),(int)(heightY-3));
+								gxOff.FillRectangle(m_barBrush,scaleRect.X,(int)(y-heightY+4),Math.Max((int)(binCounts[i]*scaleX),2),(int)(heightY-3));
 							}
 							y -= heightY;
 						}
 					}
 
-					if (cd.HighLimitApplied == true)
+					if (activeColumn.HighLimitApplied == true)
 					{
-						int tiy = (int)(scaleRect.Y+scaleRect.Height - (maxLimit - m_minYValue) * scaleY);
-						gxOff.DrawLine(m_limitPen,scaleRect.X,tiy,scaleRect.X+scaleRect.Width,tiy);
+						int limitPosition = (int)(scaleRect.Y+scaleRect.Height - (maxLimit - m_minYValue) * scaleY);
+						gxOff.DrawLine(m_limitPen,scaleRect.X,limitPosition,scaleRect.X+scaleRect.Width,limitPosition);
 					}
-					if (cd.LowLimitApplied == true)
+					if (activeColumn.LowLimitApplied == true)
 					{
-						int tiy = (int)(scaleRect.Y+scaleRect.Height - (minLimit - m_minYValue) * scaleY);
-						gxOff.DrawLine(m_limitPen,scaleRect.X,tiy,scaleRect.X+scaleRect.Width,tiy);
+						int limitPosition = (int)(scaleRect.Y+scaleRect.Height - (minLimit - m_minYValue) * scaleY);
+						gxOff.DrawLine(m_limitPen,scaleRect.X,limitPosition,scaleRect.X+scaleRect.Width,limitPosition);
 					}
 					// draw x and y axis
 					gxOff.DrawLine(m_axisPen,scaleRect.X,scaleRect.Y,scaleRect.X,scaleRect.Y+scaleRect.Height);
@@ -309,7 +308,7 @@ namespace JalveNix
 						{
 							string val = stepVal.ToString(ClassBatch.ActiveBatch.GetColumnReadingFormat(ClassBatch.ActiveColumn));
 							SizeF tsize = gxOff.MeasureString(val,m_normalFont);
-							gxOff.DrawString(val,m_normalFont,m_blackBrush,clientRectangle.X+maxValWidth-(gxOff.MeasureString(val,m_normalFont).Width)-2,(float)(int)((y)-(tsize.Height/2)));
+							gxOff.DrawString(val,m_normalFont,m_blackBrush,clientRectangle.X+maxValWidth-(gxOff.MeasureString(val,m_normalFont).Width)-2,(int)((y)-(tsize.Height/2)));
 							y -= heightY;
 							stepVal += stepsY;
 						}
