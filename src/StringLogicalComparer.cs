@@ -39,21 +39,18 @@ namespace JalveNix
 			if (s2.Length <= 0)
 				return 1;
 
-			bool bLetter;
-			bool bDigit;
-
 			int i1 = 0;
 			int i2 = 0;
 
-			bLetter = Char.IsLetterOrDigit(s1[0]);
-			bDigit = Char.IsLetterOrDigit(s2[0]);
+			bool bLetterOrDigit1 = Char.IsLetterOrDigit(s1[0]);
+			bool bLetterOrDigit2 = Char.IsLetterOrDigit(s2[0]);
 
 			// A string starting with a letter or digit sorts after one starting with any other
 			// character.
-			if ((bLetter == true) && (bDigit == false))
+			if ((bLetterOrDigit1 == true) && (bLetterOrDigit2 == false))
 				return 1;
 
-			if ((bLetter == false) && (bDigit == true))
+			if ((bLetterOrDigit1 == false) && (bLetterOrDigit2 == true))
 				return -1;
 
 			int cmp;
@@ -63,11 +60,10 @@ namespace JalveNix
 				char c1 = s1[i1];
 				char c2 = s2[i2];
 
-				bDigit = Char.IsDigit(c1);
-				// Here bDigit is true when c1 is a digit, and bLetter is true when c2 is a digit.
-				bLetter = Char.IsDigit(c2);
+				bool bDigit1 = Char.IsDigit(c1);
+				bool bDigit2 = Char.IsDigit(c2);
 
-				if ((bDigit == false) && (bLetter == false))
+				if ((bDigit1 == false) && (bDigit2 == false))
 				{
 					// Letters compare case-insensitively and two non-letters compare by character
 					// code. A non-letter sorts before a letter.
@@ -96,7 +92,7 @@ namespace JalveNix
 						return -1;
 					}
 				}
-				else if ((bDigit == true) && (bLetter == true))
+				else if ((bDigit1 == true) && (bDigit2 == true))
 				{
 					// Both positions are digits. CompareNum leaves i1 and i2 on the last digit of
 					// each run, so the increments below step past the numbers.
@@ -105,7 +101,7 @@ namespace JalveNix
 					if (cmp != 0)
 						return cmp;
 				}
-				else if (bDigit == true)
+				else if (bDigit1 == true)
 				{
 					// A digit sorts before a non-digit.
 					return -1;
